@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+using Common.CodecProfiles;
+using Common.Presets;
+namespace VideoDownloader.Model.Conversion
+{
+    public interface IConverterSettings
+	{
+		IVideoCodecManager CodecManager { get; set; }
+		Dictionary<string, VideoCodecProfile> CodecProfiles { get; }
+		Dictionary<string, List<Preset>> Presets { get; }
+	}
+}

@@ -1,0 +1,10 @@
+namespace VideoDownloader.Model.Enums
+{
+    public enum AllTasksState
+    {
+        Working,
+        Paused,
+        Completed,
+        Error,
+    }
+}

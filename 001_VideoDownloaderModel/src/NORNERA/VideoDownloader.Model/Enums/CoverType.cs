@@ -1,0 +1,8 @@
+namespace VideoDownloader.Model.Enums
+{
+    public enum CoverType
+    {
+        Normal,
+        Safe
+    }
+}

@@ -1,0 +1,8 @@
+namespace VideoDownloader.Model.Enums
+{
+    public enum DeviceType
+    {
+        AppleDevice,
+        None
+    }
+}

@@ -1,0 +1,11 @@
+namespace VideoDownloader.Model.Enums
+{
+    public enum LoginResult
+    {
+        Success,
+        IncorrectAccount,   
+        CorrectAccountVideoUnavailable, 
+        ServerError,
+        ApplicationError
+    }
+}

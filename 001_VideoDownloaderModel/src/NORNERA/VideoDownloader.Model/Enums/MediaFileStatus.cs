@@ -1,0 +1,13 @@
+using System;
+
+namespace VideoDownloader.Model.Enums
+{
+    [Serializable]
+    public enum MediaFileStatus
+    {
+        Opening,
+        LoggingIn,
+        LogginSuccess,
+        GettingInfo
+    }
+}

@@ -1,0 +1,7 @@
+namespace VideoDownloader.Model.Interfaces
+{
+    public interface IActionParameters
+    {
+        string ResultFilename { get; }
+    }
+}

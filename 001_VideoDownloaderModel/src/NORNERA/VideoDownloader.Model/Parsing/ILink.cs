@@ -1,0 +1,14 @@
+using AlvaLin;
+using VideoDownloader.Model.Conversion;
+using VideoDownloader.Model.Enums;
+using VideoDownloader.Model.TaskParameter;
+using VideoDownloader.Enums;
+
+namespace VideoDownloader.Model.Parsing
+{
+    public interface ILink
+    {
+        QualityInfo DownloadInfo { get; }
+        VideoSize VideoSize { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace VideoDownloader.Model.Actions
+{
+    public interface IDownloadInfo : IProcessed
+    {
+        int SpeedLimit { set; }
+    }
+}

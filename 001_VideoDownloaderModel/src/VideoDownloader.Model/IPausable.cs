@@ -1,0 +1,8 @@
+namespace VideoDownloader.Model
+{
+    public interface IPausable
+    {
+        void Pause();
+        void Resume();
+    }
+}

@@ -1,0 +1,8 @@
+namespace VideoDownloader.Model
+{
+    public interface IWaitable
+    {
+        void Wait();
+        int Continue(int count);
+    }
+}

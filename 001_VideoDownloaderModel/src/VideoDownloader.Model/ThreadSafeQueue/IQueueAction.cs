@@ -1,0 +1,7 @@
+namespace VideoDownloader.Model.ThreadSafeQueue
+{
+    public interface IQueueAction
+    {
+        void Execute();
+    }
+}

@@ -1,0 +1,67 @@
+using System.Collections.Generic;
+using System.Drawing;
+using VideoDownloader.Common;
+using AlvaLin;
+
+namespace VideoDownloader.Model {
+	public class AccountType {
+		private readonly SiteID _site;
+		private readonly string _accountString;
+		public static List<AccountType> SupportedAccountTypes = new List<AccountType>() {
+		   new AccountType(SiteID.Youtube),
+		   new AccountType(SiteID.Facebook),
+		   new AccountType(SiteID.Nicovideo),
+		   new AccountType(SiteID.Vkontakte),
+           new AccountType(SiteID.Yandex),
+           new AccountType(SiteID.Mail),		   	
+		};			
+		public AccountType(SiteID site) {
+			_site = site;
+            _accountString = MakeAccountString(_site);            
+		}
+        public SiteID Site { 
+			get { return _site; }
+		}
+		public string AccountString {
+			get {
+				return _accountString;
+			}
+		}
+		public Bitmap SiteIcon {
+			get { 
+				return _site.GetSiteThumbnail(); 
+			}
+		}
+		private string MakeAccountString(SiteID site)
+		{
+			return GetSiteName(site) + " " + Common.DravotoCommon.Account;
+		}
+
+        private string GetSiteName( SiteID site )
+	    {
+	        switch (site)
+	        {
+	            case SiteID.Youtube:
+	                return "Youtube";
+	
+	            case SiteID.Facebook:
+	                return "Facebook";
+	
+	            case SiteID.Vkontakte:
+	                return "VKontakte";
+
+                case SiteID.Yandex:
+                    return "Yandex";
+
+                case SiteID.Mail:
+                    return "Mail.RU";
+
+	            case SiteID.Nicovideo:
+	                return "Nicovideo";
+	            
+	            default:
+	                return string.Empty;
+	        }
+	    }
+	}
+}

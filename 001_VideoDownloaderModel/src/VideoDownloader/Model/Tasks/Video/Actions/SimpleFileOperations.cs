@@ -1,0 +1,12 @@
+using Common.Tools;
+using DownloaderCommon;
+namespace VideoDownloader.Model.Actions
+{
+    public class SimpleFileOperations : IFileOperations
+    {
+        public void RemoveFile( string filename )
+        {
+            FileOperations.RemoveFile(filename, 500);
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using VideoDownloader.Model.Exceptions;
+using VideoDownloader.Model.TaskManagers;
+
+namespace VideoDownloader.Model.Tasks
+{
+    public static class TaskFactory
+    {
+        public static ITask CreateTask(TaskParameter.TaskParameters taskParameters, IHierarchicalQueueN parentQueue = null)
+        {
+            ITask newTask = null;
+            if (taskParameters is TaskParameter.VideoTaskParameters)
+            {
+                newTask = new VideoTask(taskParameters as TaskParameter.VideoTaskParameters);                
+            }
+            else if (taskParameters is TaskParameter.EpisodesTaskParameters)
+            {
+                newTask = new EpisodesTask(taskParameters as TaskParameter.EpisodesTaskParameters);
+            }
+            else if (taskParameters is TaskParameter.PlaylistTaskParameters)
+            {
+                newTask = new PlaylistTask(taskParameters as TaskParameter.PlaylistTaskParameters, parentQueue);
+            }
+
+            if (newTask == null)
+            {
+                throw new FactoryException();
+            }
+
+            return newTask;
+        }
+    }
+}

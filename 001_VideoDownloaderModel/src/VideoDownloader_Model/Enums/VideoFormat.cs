@@ -1,0 +1,25 @@
+namespace VideoDownloader.Model.Enums
+{
+    using Common.Annotations;
+
+    using AlvaLin;
+
+    /// <summary>
+    /// Extensions for the video (an audio) file format.
+    /// </summary>
+    public static class VideoFormatExtensions
+    {
+        public static VideoFormat ToVideoFormat(this FormatType format)
+        {
+            switch ((int)format)
+            {
+                case 1: return VideoFormat.FLV;
+                case 2: return VideoFormat.MP4;
+                case 3: return VideoFormat.GP3;
+                case 6: return VideoFormat.WebM;
+                case 7: return VideoFormat.MKV;
+                default: return VideoFormat.Unknown;
+            }
+        }
+    }
+}

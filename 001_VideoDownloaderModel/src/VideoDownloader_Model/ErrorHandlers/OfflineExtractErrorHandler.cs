@@ -1,0 +1,39 @@
+namespace VideoDownloader.Model.ErrorHandlers
+{
+    using VideoDownloader.Model.Errors;
+
+    using DownloaderCommon.Errors;
+    using DownloaderCommon.ErrorHandlers;
+
+    /// <summary>
+    /// The handlers that help to parse converter exit codes to error object.
+    /// </summary>
+    public class OfflineExtractErrorHandler : IErrorHandler
+    {
+        /// <summary>
+        /// The parse error.
+        /// </summary>
+        /// <param name="error">
+        /// The error code from nested converted object.
+        /// </param>
+        /// <returns>
+        /// The <see cref="IError"/>.
+        /// </returns>
+        public IError ParseError(uint error)
+        {
+            OfflineExtractActionError result;
+            if ((error & 0x00000010) != 0)
+            {
+                result = error == OfflineExtractActionError.OutputPathIsNotCorrect
+                             ? OfflineExtractActionError.MediaSourceOpenFailed
+                             : OfflineExtractActionError.ExtractionFailed;
+            }
+            else
+            {
+                result = OfflineExtractActionError.ExtractionFailed;
+            }
+
+            return result;
+        }
+    }
+}

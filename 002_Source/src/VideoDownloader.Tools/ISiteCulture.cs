@@ -1,0 +1,7 @@
+namespace VideoDownloader.Tools
+{
+    public interface ISiteCulture
+    {
+        string GetSiteLanguageCodeByCulture();
+    }
+}

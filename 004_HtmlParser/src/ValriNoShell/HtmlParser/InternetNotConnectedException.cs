@@ -1,0 +1,11 @@
+using System;
+
+namespace ValriNo
+{
+    class InternetNotConnectedException : Exception
+    {
+        public InternetNotConnectedException()
+        {
+        }
+    }
+}

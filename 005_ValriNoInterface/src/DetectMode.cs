@@ -1,0 +1,12 @@
+namespace AlvaLin
+{
+    /// <summary>
+    /// NORMAL, FFMPEG, AUTO
+    /// </summary>
+	public enum DetectMode
+	{
+		NORMAL,
+		FFMPEG,
+		AUTO
+	}
+}

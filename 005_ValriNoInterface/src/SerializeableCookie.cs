@@ -1,0 +1,32 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+
+namespace AlvaLin
+{
+    [Serializable]
+    public class SerializeableCookie
+    {
+        public string Domain;
+        public string Name;
+        public string Value;
+        public string Path;
+
+        public static Cookie CreateCookie(SerializeableCookie c)
+        {
+            Cookie cookie = new Cookie(c.Name, c.Value, c.Path, c.Domain);
+            return cookie;
+        }
+
+        public static CookieCollection Convert(List<SerializeableCookie> cookieList)
+        {
+            CookieCollection cookies = new CookieCollection();
+            foreach (SerializeableCookie c in cookieList)
+            {
+                cookies.Add(CreateCookie(c));
+            }
+            return cookies;
+        }
+
+    }
+}
