@@ -296,5 +296,19 @@ namespace AlvaLin
         FM_CODEC_ID_MPEG2TS =                   0x20000, /**< _FAKE_ codec to indicate a raw MPEG-2 TS
                                 * stream (only used by libavformat)
     	*/
+
+        CODEC_ID_NONE = FM_CODEC_ID_NONE,
+        CODEC_ID_AMR_NB = FM_CODEC_ID_AMR_NB,
+        CODEC_ID_AMR_WB = FM_CODEC_ID_AMR_WB,
+        CODEC_ID_MP3 = FM_CODEC_ID_MP3,
+        CODEC_ID_AAC = FM_CODEC_ID_AAC,
+        AVC = FM_CODEC_ID_H264,
+        H264 = FM_CODEC_ID_H264,
+        FLV1 = FM_CODEC_ID_FLV1,
+        DIVX = FM_CODEC_ID_MPEG4,
+        AAC = FM_CODEC_ID_AAC,
+        AACLC = FM_CODEC_ID_AAC,
+        AMRNB = FM_CODEC_ID_AMR_NB,
     }
+
 }

@@ -7,6 +7,10 @@ namespace AlvaLin
 	{
 		NORMAL,
 		FFMPEG,
-		AUTO
+		AUTO,
+		http = NORMAL,
+		ffmpeg = FFMPEG,
+		auto = AUTO,
+		Restore
 	}
 }

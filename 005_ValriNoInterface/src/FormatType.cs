@@ -15,6 +15,10 @@ namespace AlvaLin
         /// </summary>
         public const int MP4 = 0x02;
 
+        public const int FT_FLVVideo = FLV;
+
+        public const int FT_MP4Video = MP4;
+
         /// <summary>
         /// Mobile 3gp
         /// </summary>

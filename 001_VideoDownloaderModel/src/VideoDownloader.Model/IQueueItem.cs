@@ -1,4 +1,4 @@
-using DownloaderCommon.Actions;
+using VideoDownloader.Model.Actions;
 using VideoDownloader.Model.Subtasks;
 
 namespace VideoDownloader.Model

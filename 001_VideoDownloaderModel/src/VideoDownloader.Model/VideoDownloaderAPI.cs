@@ -1,6 +1,6 @@
 using AlvaLin;
-using DownloaderCommon;
-using DownloaderCommon.Actions;
+using VideoDownloader.Model;
+using VideoDownloader.Model.Actions;
 using MyDownloader.Core;
 using VideoDownloader.Model.CustomEventArgs;
 using VideoDownloader.Model.Enums;
@@ -10,9 +10,7 @@ using VideoDownloader.Model.ActionParameters;
 using VideoDownloader.Model.Actions;
 using VideoDownloader.Model.Conversion;
 using VideoDownloader.Model.Errors;
-using VideoDownloader.Model.Errors.CustomExceptions;
 using VideoDownloader.Model.Parsing;
-using SegmentsChangedEventArgs = DownloaderCommon.CustomEventArgs.SegmentsChangedEventArgs;
 
 namespace VideoDownloader.Model
 {

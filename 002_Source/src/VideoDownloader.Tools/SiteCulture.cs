@@ -1,7 +1,8 @@
 namespace VideoDownloader.Tools
 {
     using System;
-    using Common.Enums;
+    using VideoDownloader.Model;
+    using VideoDownloader.Model.Enums;
 
     /// <summary>
     /// Site culture

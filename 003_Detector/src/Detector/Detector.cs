@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Threading;
 using ValriNo;
-using ValriNo.Debug;
 using GlobalSettings;
 using FMMediaSourceLib;
 

@@ -11,7 +11,13 @@ namespace AlvaLin
         FM_SAMPLE_FMT_FLT,             ///< float
         FM_SAMPLE_FMT_DBL,             ///< double
 
-        FM_SAMPLE_FMT_NB              ///< Number of sample formats. DO NOT USE if linking dynamically
+        FM_SAMPLE_FMT_NB,             ///< Number of sample formats. DO NOT USE if linking dynamically
+
+        Unknow = FM_SAMPLE_FMT_NONE,
+        U8 = FM_SAMPLE_FMT_U8,
+        S16 = FM_SAMPLE_FMT_S16,
+        S32 = FM_SAMPLE_FMT_S32,
+        Flt = FM_SAMPLE_FMT_FLT,
     };
 
     public enum PixelFormat

@@ -1,5 +1,3 @@
-using ValriNo.GlobalSettings;
-
 namespace AlvaLin
 {
     public interface IDetector

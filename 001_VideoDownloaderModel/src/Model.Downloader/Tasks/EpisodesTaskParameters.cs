@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using AlvaLin;
 using VideoDownloader.Model.Conversion;
-using VideoDownloader.GlobalSettings;
 
 namespace VideoDownloader.Model.TaskParameter
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using VideoDownloader.Model.Conversion;
 using AlvaLin;
-using VideoDownloader.GlobalSettings;
 
 namespace VideoDownloader.Model.TaskParameter
 {

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
-using DownloaderCommon;
-using DownloaderCommon.Actions;
-using DownloaderCommon.CustomEventArgs;
-using DownloaderCommon.ErrorHandlers;
-using DownloaderCommon.Errors;
+using VideoDownloader.Model;
+using VideoDownloader.Model.Actions;
+using VideoDownloader.Model.CustomEventArgs;
+using VideoDownloader.Model.ErrorHandlers;
+using VideoDownloader.Model.Errors;
 using VideoDownloader.Model.Actions;
 using VideoDownloader.Model.CustomEventArgs;
 using VideoDownloader.Model.Enums;

@@ -1,10 +1,9 @@
-using Common.Features;
+using VideoDownloader.Common.Features;
 using AlvaLin;
 using AlvaLin.BusinessLogic.Advantage;
 using System;
 using System.Collections.Generic;
 using VideoDownloader.Model.Enums;
-using VideoDownloader.Model.Presenters.Downloader;
 using VideoDownloader.Model.TaskParameter;
 
 namespace VideoDownloader.Model.Subtasks

@@ -4,8 +4,8 @@ using System.IO;
 using System.Reflection;
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using Common.CodecProfiles;
-using Common.Presets;
+using VideoDownloader.Common.CodecProfiles;
+using VideoDownloader.Common.Presets;
 using NLog;
 
 namespace VideoDownloader.Model.Conversion

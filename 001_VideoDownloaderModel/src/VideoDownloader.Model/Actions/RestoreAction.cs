@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
-using DownloaderCommon;
-using DownloaderCommon.Actions;
-using DownloaderCommon.CustomEventArgs;
-using DownloaderCommon.Errors;
+using VideoDownloader.Model;
+using VideoDownloader.Model.Actions;
+using VideoDownloader.Model.CustomEventArgs;
+using VideoDownloader.Model.Errors;
 using AlvaLin;
 using MyDownloader.Core;
 using NLog;
@@ -66,7 +66,7 @@ namespace VideoDownloader.Model.Actions
         {
             get
             {
-                return _persistentDownloaders ?? DownloaderCommon.PersistentDownloaders.Instance;
+                return _persistentDownloaders ?? VideoDownloader.Model.Actions.PersistentDownloaders.Instance;
             }
             set
             {

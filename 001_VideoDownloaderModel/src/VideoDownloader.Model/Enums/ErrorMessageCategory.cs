@@ -35,6 +35,24 @@ namespace VideoDownloader.Model.Enums
         [LocalizableDescription("TaskErrorDetectProblemPrivateVideo")]
         DetectErrorPrivateVideo = 10,
 
-        InitializationError = 11
+        InitializationError = 11,
+
+        [LocalizableDescription("TaskErrorInvalidObjectState")]
+        InvalidObjectState = 12,
+
+        [LocalizableDescription("TaskErrorIOProblem")]
+        IOProblems = 13,
+
+        [LocalizableDescription("TaskErrorOutputPathProblem")]
+        OutputPathIssue = 14,
+
+        [LocalizableDescription("TaskErrorParsingProblem")]
+        ParsingProblems = 15,
+
+        UnknownError = Unknown,
+
+        InternetProblems = ConnectionProblems,
+
+        PrivateVideo = DetectErrorPrivateVideo
     }
 }

@@ -1,6 +1,6 @@
 using VideoDownloader.Model.Enums;
 using NLog;
-using Common;
+using VideoDownloader.Common;
 
 namespace VideoDownloader.Model.Parsing
 {

@@ -1,5 +1,5 @@
 using System.IO;
-using Common.Statistics;
+using VideoDownloader.Common.Statistics;
 
 namespace VideoDownloader.Model.Statistics
 {

@@ -1,15 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DownloaderCommon;
-using DownloaderCommon.Actions;
-using DownloaderCommon.Errors;
+using VideoDownloader.Model;
+using VideoDownloader.Model.Actions;
+using VideoDownloader.Model.Errors;
 using AlvaLin;
 using VideoDownloader.Model.Actions;
 using VideoDownloader.Model.CustomEventArgs;
 using VideoDownloader.Model.Enums;
 using VideoDownloader.Model.Interfaces;
-using VideoDownloader.Model.OutputFormat;
 using VideoDownloader.Model.Parsing;
 using VideoDownloader.Model.TaskParameter;
 using VideoDownloader.Model.Conversion;
@@ -69,7 +68,7 @@ namespace VideoDownloader.Model.Subtasks
 			action.StateChanged -= (ActionStateChanged);
 		}
 
-		void ActionStateChanged(object sender, DownloaderCommon.CustomEventArgs.StateChangedEventArgs e)
+		void ActionStateChanged(object sender, VideoDownloader.Model.CustomEventArgs.StateChangedEventArgs e)
 		{
 			if (e.Error != null)
 			{
@@ -87,7 +86,7 @@ namespace VideoDownloader.Model.Subtasks
 			State = e.State;
 		}
 
-		void ActionProgressChanged(object sender, DownloaderCommon.CustomEventArgs.ProgressChangedEventArgs e)
+		void ActionProgressChanged(object sender, VideoDownloader.Model.CustomEventArgs.ProgressChangedEventArgs e)
 		{
 			OnProgressChanged(Progress);
 		}
@@ -97,7 +96,7 @@ namespace VideoDownloader.Model.Subtasks
 			return (_actionsDeclarations.IndexOf(_current.ToTaskAction()) + 1) < _actionsDeclarations.Count;
 		}
 
-		private void ActionCompleted(object sender, DownloaderCommon.CustomEventArgs.CompletedEventArgs e)
+		private void ActionCompleted(object sender, VideoDownloader.Model.CustomEventArgs.CompletedEventArgs e)
 		{
 			UnsubscribeFromActionEvents(_current);
 
@@ -113,7 +112,7 @@ namespace VideoDownloader.Model.Subtasks
 			}
 		}
 
-		private void StartNextAction(DownloaderCommon.CustomEventArgs.CompletedEventArgs e)
+		private void StartNextAction(VideoDownloader.Model.CustomEventArgs.CompletedEventArgs e)
 		{
 			var nextActionName = _actionsDeclarations[(_actionsDeclarations.IndexOf(_current.ToTaskAction()) + 1)];
 			IActionParameters nextActionParameters = PrepareActionParameters(e);
@@ -361,7 +360,7 @@ namespace VideoDownloader.Model.Subtasks
 			var handler = ProgressChanged;
 			if (handler != null)
 			{
-				handler(this, new DownloaderCommon.CustomEventArgs.ProgressChangedEventArgs(progress));
+				handler(this, new VideoDownloader.Model.CustomEventArgs.ProgressChangedEventArgs(progress));
 			}
 		}
 
@@ -376,7 +375,7 @@ namespace VideoDownloader.Model.Subtasks
 			var handler = StateChanged;
 			if (handler != null)
 			{
-				handler(this, new DownloaderCommon.CustomEventArgs.StateChangedEventArgs(state, error));
+				handler(this, new VideoDownloader.Model.CustomEventArgs.StateChangedEventArgs(state, error));
 			}
 		}
 
@@ -391,7 +390,7 @@ namespace VideoDownloader.Model.Subtasks
 			var handler = Completed;
 			if (handler != null)
 			{
-				handler(this, new DownloaderCommon.CustomEventArgs.CompletedEventArgs());
+				handler(this, new VideoDownloader.Model.CustomEventArgs.CompletedEventArgs());
 			}
 		}
 
@@ -457,7 +456,7 @@ namespace VideoDownloader.Model.Subtasks
 
 		#endregion
 
-		private IActionParameters PrepareActionParameters(DownloaderCommon.CustomEventArgs.CompletedEventArgs e)
+		private IActionParameters PrepareActionParameters(VideoDownloader.Model.CustomEventArgs.CompletedEventArgs e)
 		{
 		    string outputName = String.Empty;
 		    string tempOutput = string.Empty;

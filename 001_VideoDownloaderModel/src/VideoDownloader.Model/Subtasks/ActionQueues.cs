@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using AlvaLin.Interface;
 
 namespace VideoDownloader.Model.TaskManagers
 {
@@ -37,7 +36,7 @@ namespace VideoDownloader.Model.TaskManagers
         }
     }
 
-    public class QueueN<T> : IHierarchicalQueueN, DownloaderCommon.Actions.IWaitable where T : IQueueItem
+    public class QueueN<T> : IHierarchicalQueueN, VideoDownloader.Model.IWaitable where T : IQueueItem
     {
 
         public int MaxWorkingTasks { get; set; }
@@ -289,8 +288,8 @@ namespace VideoDownloader.Model.TaskManagers
     {
         public static readonly QueueSettings ConversionsQueue = new QueueSettings(
             VideoDownloader.Model.Enums.TaskAction.Convert,
-            DownloaderCommon.State.QueueWaitingStates,
-            DownloaderCommon.State.QueueWorkingStates, new List<System.Collections.Specialized.NotifyCollectionChangedAction>
+            VideoDownloader.Model.State.QueueWaitingStates,
+            VideoDownloader.Model.State.QueueWorkingStates, new List<System.Collections.Specialized.NotifyCollectionChangedAction>
                 {
                     System.Collections.Specialized.NotifyCollectionChangedAction.Add,
                     System.Collections.Specialized.NotifyCollectionChangedAction.Remove
@@ -298,8 +297,8 @@ namespace VideoDownloader.Model.TaskManagers
 
         public static readonly QueueSettings DetectQueue = new QueueSettings(
             VideoDownloader.Model.Enums.TaskAction.Detect,
-            DownloaderCommon.State.QueueWaitingStates,
-            DownloaderCommon.State.QueueWorkingStates, new List<System.Collections.Specialized.NotifyCollectionChangedAction>
+            VideoDownloader.Model.State.QueueWaitingStates,
+            VideoDownloader.Model.State.QueueWorkingStates, new List<System.Collections.Specialized.NotifyCollectionChangedAction>
                 {
                     System.Collections.Specialized.NotifyCollectionChangedAction.Add,
                     System.Collections.Specialized.NotifyCollectionChangedAction.Remove
@@ -307,8 +306,8 @@ namespace VideoDownloader.Model.TaskManagers
 
         public static readonly QueueSettings RestoreQueue = new QueueSettings(
             VideoDownloader.Model.Enums.TaskAction.Restore,
-            DownloaderCommon.State.QueueWaitingStates,
-            DownloaderCommon.State.QueueWorkingStates, new List<System.Collections.Specialized.NotifyCollectionChangedAction>
+            VideoDownloader.Model.State.QueueWaitingStates,
+            VideoDownloader.Model.State.QueueWorkingStates, new List<System.Collections.Specialized.NotifyCollectionChangedAction>
                 {
                     System.Collections.Specialized.NotifyCollectionChangedAction.Add,
                     System.Collections.Specialized.NotifyCollectionChangedAction.Remove
@@ -332,8 +331,8 @@ namespace VideoDownloader.Model.TaskManagers
             };
 
         private readonly VideoDownloader.Model.Enums.TaskAction _workingTaskType;
-        private readonly IEnumerable<DownloaderCommon.State> _workingStates;
-        private readonly IEnumerable<DownloaderCommon.State> _waitingStates;
+        private readonly IEnumerable<VideoDownloader.Model.State> _workingStates;
+        private readonly IEnumerable<VideoDownloader.Model.State> _waitingStates;
         private readonly IEnumerable<System.Collections.Specialized.NotifyCollectionChangedAction> _collectionChangedActions;
 
         private bool IsTaskMatchAction(IQueueItem task)
@@ -341,7 +340,7 @@ namespace VideoDownloader.Model.TaskManagers
             return task.CurrentAction == _workingTaskType;
         }
 
-        private static bool IsTaskMatchStates(IQueueItem task, IEnumerable<DownloaderCommon.State> states)
+        private static bool IsTaskMatchStates(IQueueItem task, IEnumerable<VideoDownloader.Model.State> states)
         {
             return states.Contains(task.State);
         }
@@ -361,7 +360,7 @@ namespace VideoDownloader.Model.TaskManagers
             return _collectionChangedActions.Contains(action);
         }
 
-        public QueueSettings(VideoDownloader.Model.Enums.TaskAction workingTaskType, IEnumerable<DownloaderCommon.State> waitingStates, IEnumerable<DownloaderCommon.State> workingStates, IEnumerable<System.Collections.Specialized.NotifyCollectionChangedAction> collectionChangedActions)
+        public QueueSettings(VideoDownloader.Model.Enums.TaskAction workingTaskType, IEnumerable<VideoDownloader.Model.State> waitingStates, IEnumerable<VideoDownloader.Model.State> workingStates, IEnumerable<System.Collections.Specialized.NotifyCollectionChangedAction> collectionChangedActions)
         {
             _workingTaskType = workingTaskType;
             _waitingStates = waitingStates;

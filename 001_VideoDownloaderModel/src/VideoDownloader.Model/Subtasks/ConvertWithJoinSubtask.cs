@@ -1,12 +1,8 @@
 using AlvaLin;
-using AlvaLin.AudioVideoProcessor;
-using VideoDownloader.Compatibility;
 using VideoDownloader.Model.Actions;
 using VideoDownloader.Model.Enums;
 using VideoDownloader.Model.Errors;
 using VideoDownloader.Model.Interfaces;
-using VideoDownloader.Model.ThreadManagers;
-using VideoDownloader.Tools.ThreadManagers;
 
 namespace VideoDownloader.Model.Subtasks
 {

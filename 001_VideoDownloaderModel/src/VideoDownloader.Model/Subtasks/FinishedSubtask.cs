@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using DownloaderCommon;
-using DownloaderCommon.Errors;
+using VideoDownloader.Model;
+using VideoDownloader.Model.Errors;
 using VideoDownloader.Model.TaskParameter;
 
 namespace VideoDownloader.Model.Subtasks
@@ -20,9 +20,9 @@ namespace VideoDownloader.Model.Subtasks
 
         public void Restart() { }
 
-        public event DownloaderCommon.Actions.StateChangedEventHandler StateChanged;
+        public event VideoDownloader.Model.StateChangedEventHandler StateChanged;
 
-        public event DownloaderCommon.Actions.CompletedEventHandler Completed;
+        public event VideoDownloader.Model.CompletedEventHandler Completed;
 
         public State State
         {
@@ -37,7 +37,7 @@ namespace VideoDownloader.Model.Subtasks
             get { return null; }
         }
 
-        public event DownloaderCommon.Actions.ProgressChangedEventHandler ProgressChanged;
+        public event VideoDownloader.Model.ProgressChangedEventHandler ProgressChanged;
 
         public double Progress
         {

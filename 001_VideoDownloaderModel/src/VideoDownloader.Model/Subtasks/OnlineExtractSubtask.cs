@@ -1,13 +1,9 @@
 using System;
 using AlvaLin;
-using AlvaLin.DravotoDownloader;
-using VideoDownloader.Compatibility;
 using VideoDownloader.Model.Actions;
 using VideoDownloader.Model.Enums;
 using VideoDownloader.Model.Errors;
 using VideoDownloader.Model.Interfaces;
-using VideoDownloader.Model.ThreadManagers;
-using VideoDownloader.Tools.ThreadManagers;
 
 namespace VideoDownloader.Model.Subtasks
 {

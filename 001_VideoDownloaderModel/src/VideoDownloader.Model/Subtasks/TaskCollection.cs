@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading;
-using DownloaderCommon;
+using VideoDownloader.Model;
 using NLog;
 using VideoDownloader.Model.Enums;
 using VideoDownloader.Model.Subtasks;

@@ -8,11 +8,11 @@ namespace VideoDownloader.Model {
 		private readonly SiteID _site;
 		private readonly string _accountString;
 		public static List<AccountType> SupportedAccountTypes = new List<AccountType>() {
-		   new AccountType(SiteID.Youtube),
+		   new AccountType(SiteID.YouTube),
 		   new AccountType(SiteID.Facebook),
-		   new AccountType(SiteID.Nicovideo),
-		   new AccountType(SiteID.Vkontakte),
-           new AccountType(SiteID.Yandex),
+		   new AccountType(SiteID.nicovideo),
+		   new AccountType(SiteID.VKontakte),
+           new AccountType(SiteID.yandex),
            new AccountType(SiteID.Mail),		   	
 		};			
 		public AccountType(SiteID site) {
@@ -41,22 +41,22 @@ namespace VideoDownloader.Model {
 	    {
 	        switch (site)
 	        {
-	            case SiteID.Youtube:
+	            case SiteID.YouTube:
 	                return "Youtube";
 	
 	            case SiteID.Facebook:
 	                return "Facebook";
 	
-	            case SiteID.Vkontakte:
+	            case SiteID.VKontakte:
 	                return "VKontakte";
 
-                case SiteID.Yandex:
+                case SiteID.yandex:
                     return "Yandex";
 
                 case SiteID.Mail:
                     return "Mail.RU";
 
-	            case SiteID.Nicovideo:
+	            case SiteID.nicovideo:
 	                return "Nicovideo";
 	            
 	            default:

@@ -1,5 +1,5 @@
 using AlvaLin;
-using DownloaderCommon;
+using VideoDownloader.Model;
 namespace VideoDownloader.Model
 {
     public static class SiteIDExtensions
@@ -76,7 +76,7 @@ namespace VideoDownloader.Model
                     return Common.Properties.Resources.youjizz;
                 case SiteID.Youporn:
                     return Common.Properties.Resources.youporn;
-                case SiteID.Youtube:
+                case SiteID.YouTube:
                 case SiteID.YoutubePlayList:
                     return Common.Properties.Resources.youtube;
                 case SiteID.Vevo:
@@ -85,7 +85,7 @@ namespace VideoDownloader.Model
                     return Common.Properties.Resources.mail_ru;
                 case SiteID.yandex:
                     return Common.Properties.Resources.yandex;
-                case SiteID.Vkontakte:
+                case SiteID.VKontakte:
                     return Common.Properties.Resources.vkontakte;
                 case SiteID.pandorav:
                     return Common.Properties.Resources.pandora;

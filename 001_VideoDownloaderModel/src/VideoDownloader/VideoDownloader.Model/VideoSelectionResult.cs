@@ -1,10 +1,9 @@
 using System;
-using DownloaderCommon;
-using DownloaderCommon.Utils;
+using VideoDownloader.Model;
+using VideoDownloader.Model.Utils;
 using AlvaLin;
 using VideoDownloader.Model.Enums;
 using VideoDownloader.Model.Parsing;
-using VideoDownloader.Model.Search.SearchResults;
 using VideoDownloader.Model.TaskParameter;
 using VideoDownloader.Model.Tasks;
 using VideoDownloader.Model.Utils;

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Media;
-using ValriNo.Interface;
 using AlvaLin;
 using VideoDownloader.Common.ViewModels;
 using VideoDownloader.Model.Conversion;

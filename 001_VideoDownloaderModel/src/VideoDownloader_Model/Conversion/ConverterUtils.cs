@@ -6,7 +6,6 @@ namespace VideoDownloader.Model.Conversion
     using System.Runtime.InteropServices;
     using Common;
     using Common.CodecProfiles;
-    using Common.Extensions;
     using Common.Presets;
     using AlvaLin;
     using FMMediaFormatsLib;

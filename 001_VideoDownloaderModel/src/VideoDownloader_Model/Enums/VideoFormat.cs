@@ -1,6 +1,5 @@
 namespace VideoDownloader.Model.Enums
 {
-    using Common.Annotations;
 
     using AlvaLin;
 

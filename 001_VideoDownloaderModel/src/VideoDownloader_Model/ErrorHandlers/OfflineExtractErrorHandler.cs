@@ -2,8 +2,8 @@ namespace VideoDownloader.Model.ErrorHandlers
 {
     using VideoDownloader.Model.Errors;
 
-    using DownloaderCommon.Errors;
-    using DownloaderCommon.ErrorHandlers;
+    using VideoDownloader.Model.Errors;
+    using VideoDownloader.Model.ErrorHandlers;
 
     /// <summary>
     /// The handlers that help to parse converter exit codes to error object.

@@ -2,8 +2,8 @@ namespace VideoDownloader.Model.Errors
 {
     using VideoDownloader.Model.Enums;
 
-    using DownloaderCommon.Errors;
-    using DownloaderCommon;
+    using VideoDownloader.Model.Errors;
+    using VideoDownloader.Model;
 
     /// <summary>
     /// Parsing error.

@@ -1,7 +1,8 @@
 namespace VideoDownloader.Model.Errors
 {
-    using DownloaderCommon;
-    using DownloaderCommon.Errors;
+    using VideoDownloader.Model;
+    using VideoDownloader.Model.Enums;
+    using VideoDownloader.Model.Errors;
 
     /// <summary>
     /// The extract action error.

@@ -1,7 +1,8 @@
 namespace VideoDownloader.Model.Errors
 {
-    using DownloaderCommon;
-    using DownloaderCommon.Errors;
+    using VideoDownloader.Model;
+    using VideoDownloader.Model.Enums;
+    using VideoDownloader.Model.Errors;
 
     /// <summary>
     /// The extract action error.
@@ -45,6 +46,26 @@ namespace VideoDownloader.Model.Errors
         /// Get or sets error.
         /// </summary>
         public uint Error { get; set; }
+
+        public ErrorMessageCategory GetMessageCategory()
+        {
+            switch (this.Error)
+            {
+                case NoVideoFound:
+                    return ErrorMessageCategory.NoVideoFound;
+                case ConnectionProblems:
+                case InternetNotConnected:
+                    return ErrorMessageCategory.ConnectionProblems;
+                case WrongProxy:
+                    return ErrorMessageCategory.WrongProxy;
+                case OutputPathIsNotCorrect:
+                    return ErrorMessageCategory.OutputPathIssue;
+                case ExtractionFailed:
+                    return ErrorMessageCategory.CannotExtractAudio;
+                default:
+                    return ErrorMessageCategory.UnknownError;
+            }
+        }
 
         /// <summary>
         /// Define implicit OnlineExtractActionError.

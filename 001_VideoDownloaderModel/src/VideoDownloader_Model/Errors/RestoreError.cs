@@ -1,7 +1,8 @@
 namespace VideoDownloader.Model.Errors
 {
-    using DownloaderCommon;
-    using DownloaderCommon.Errors;
+    using VideoDownloader.Model;
+    using VideoDownloader.Model.Enums;
+    using VideoDownloader.Model.Errors;
 
     /// <summary>
     /// Error while restoring links from string.
@@ -22,6 +23,11 @@ namespace VideoDownloader.Model.Errors
         /// Restore error. Unknown error
         /// </summary>
         public const uint Unknown = 0x00000022; //34
+
+        /// <summary>
+        /// Restore error. The download manager already holds a downloader for the file
+        /// </summary>
+        public const uint DownloaderAlreadyExists = 0x00000023; //35
 
         public RestoreError(uint error)
         {

@@ -128,14 +128,14 @@ namespace VideoDownloader.Tools
         {
             if (m_State == State.Editing)
             {
-                _registryKey.SetValue(name, value, RegistryValueKind.String);
+                _registryKey.SetValue(name, value.ToString(), RegistryValueKind.String);
             }
             else
             {
                 _registryKey = _baseRegistryKey.OpenSubKey(_regPath, true);
                 if (_registryKey != null)
                 {
-                    _registryKey.SetValue(name, value, RegistryValueKind.String);
+                    _registryKey.SetValue(name, value.ToString(), RegistryValueKind.String);
                     _registryKey.Close();
                     if (m_State == State.Reading)
                     {

@@ -1,9 +1,6 @@
 using System;
 using System.Linq;
-using ValriNo.Debug;
 using AlvaLin;
-using FormatSpecificHelper;
-using LinkExtractorSDK;
 using GlobalSettings;
 
 

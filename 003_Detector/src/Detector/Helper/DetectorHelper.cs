@@ -3,7 +3,6 @@ using System.IO;
 using System.Net;
 using System.Text.RegularExpressions;
 using System.Threading;
-using ValriNo.Debug;
 using AlvaLin;
 using GlobalSettings;
 using FMMediaSourceLib;

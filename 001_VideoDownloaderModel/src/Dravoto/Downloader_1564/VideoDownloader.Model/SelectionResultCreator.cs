@@ -1,6 +1,5 @@
 using System;
 using AlvaLin;
-using VideoDownloader.Interface;
 using VideoDownloader.Model.Enums;
 using VideoDownloader.Model.Parsing;
 using VideoDownloader.Model.TaskParameter;

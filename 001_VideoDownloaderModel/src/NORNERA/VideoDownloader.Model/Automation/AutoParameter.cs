@@ -1,7 +1,7 @@
 using System;
-using Common.CodecProfiles;
-using Common.Presets;
-using DownloaderCommon;
+using VideoDownloader.Common.CodecProfiles;
+using VideoDownloader.Common.Presets;
+using VideoDownloader.Model;
 using AlvaLin;
 using VideoDownloader.Model.Conversion;
 using VideoDownloader.Model.Enums;

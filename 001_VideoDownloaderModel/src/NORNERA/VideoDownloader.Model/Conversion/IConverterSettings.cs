@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using Common.CodecProfiles;
-using Common.Presets;
+using VideoDownloader.Common.CodecProfiles;
+using VideoDownloader.Common.Presets;
 namespace VideoDownloader.Model.Conversion
 {
     public interface IConverterSettings

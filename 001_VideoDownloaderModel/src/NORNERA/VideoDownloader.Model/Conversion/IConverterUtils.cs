@@ -1,8 +1,7 @@
-using Common.CodecProfiles;
-using Common.Presets;
+using VideoDownloader.Common.CodecProfiles;
+using VideoDownloader.Common.Presets;
 using AlvaLin;
 using FMMediaFormatsLib;
-using FMMediaToolSetLib;
 
 namespace VideoDownloader.Model.Conversion
 {

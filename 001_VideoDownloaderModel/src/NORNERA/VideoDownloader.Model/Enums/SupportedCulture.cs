@@ -43,6 +43,18 @@ namespace VideoDownloader.Model.Enums
 		[Description("zh-CN")]
 		zh_CN,
 		[Description("Unknown")]
-		Unknown
+		Unknown,
+		[Description("ja-JP")]
+		jp = ja_JP,
+		[Description("el-GR")]
+		gr = el_GR,
+		[Description("pt-BR")]
+		br = pt_BR,
+		[Description("zh-TW")]
+		zhTw = zh_TW,
+		[Description("zh-HK")]
+		twHk = 100,
+		[Description("en-US")]
+		sxx = en_US
 	}
 }

@@ -2,7 +2,6 @@ using AlvaLin;
 using VideoDownloader.Model.Conversion;
 using VideoDownloader.Model.Enums;
 using VideoDownloader.Model.TaskParameter;
-using VideoDownloader.Enums;
 
 namespace VideoDownloader.Model.Parsing
 {

@@ -1,5 +1,5 @@
 using AlvaLin;
-using DownloaderCommon.Actions;
+using VideoDownloader.Model.Actions;
 using VideoDownloader.Model.Enums;
 using VideoDownloader.Model.TaskParameter;
 

@@ -1,4 +1,4 @@
-using DownloaderCommon.Actions;
+using VideoDownloader.Model.Actions;
 using System.Collections.Specialized;
 
 namespace VideoDownloader.Model.TaskManagers

@@ -3,7 +3,6 @@ using System;
 using System.Drawing;
 using System.Xml.Serialization;
 using VideoDownloader.Model.Enums;
-using VideoDownloader.Enums;
 
 namespace VideoDownloader.Model.TaskParameter
 {

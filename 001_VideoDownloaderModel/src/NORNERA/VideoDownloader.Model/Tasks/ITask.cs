@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using VideoDownloader.Model.Subtasks;
-using DownloaderCommon.Actions;
+using VideoDownloader.Model.Actions;
 using System;
 using AlvaLin;
 

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DownloaderCommon;
-using DownloaderCommon.Actions;
-using DownloaderCommon.CustomEventArgs;
-using DownloaderCommon.Errors;
-using DownloaderCommon.Utils;
+using VideoDownloader.Model;
+using VideoDownloader.Model.Actions;
+using VideoDownloader.Model.CustomEventArgs;
+using VideoDownloader.Model.Errors;
+using VideoDownloader.Model.Utils;
 using VideoDownloader.Model.CustomEventArgs;
 using VideoDownloader.Model.Enums;
 using VideoDownloader.Model.Subtasks;

@@ -1,5 +1,5 @@
 using System;
-using DownloaderCommon.Actions;
+using VideoDownloader.Model.Actions;
 using VideoDownloader.Model.Enums;
 
 namespace VideoDownloader.Model.Actions
@@ -20,7 +20,7 @@ namespace VideoDownloader.Model.Actions
             if (action is RestoreAction)
                 return TaskAction.Restore;
 
-            if (action is DownloaderCommon.Actions.IDownloadAction)
+            if (action is VideoDownloader.Model.Actions.IDownloadAction)
                 return TaskAction.Download;
 
             throw new Exception("Unknown action");

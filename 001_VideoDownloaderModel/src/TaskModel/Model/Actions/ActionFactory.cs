@@ -1,6 +1,6 @@
-using DownloaderCommon;
-using DownloaderCommon.Actions;
-using DownloaderCommon.ErrorHandlers;
+using VideoDownloader.Model;
+using VideoDownloader.Model.Actions;
+using VideoDownloader.Model.ErrorHandlers;
 using AlvaLin;
 using System;
 using VideoDownloader.Model.ActionParameters;

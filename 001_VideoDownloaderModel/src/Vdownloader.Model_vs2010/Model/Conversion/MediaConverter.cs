@@ -1,4 +1,4 @@
-using DownloaderCommon.Errors;
+using VideoDownloader.Model.Errors;
 using FMMediaFormatsLib;
 using FMMediaSourceLib;
 using NLog;
@@ -22,7 +22,7 @@ namespace VideoDownloader.Model.Conversion
             {
                 Logger.Error("Cannot open mediasource from selected file");
                 Error = ConversionError.CannotOpenFile;
-                State = DownloaderCommon.State.Error;
+                State = VideoDownloader.Model.State.Error;
                 OnErrorOccured();
             }
             return mediaSource;

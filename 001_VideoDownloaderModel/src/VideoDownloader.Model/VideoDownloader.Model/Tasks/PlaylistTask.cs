@@ -11,11 +11,10 @@ using VideoDownloader.Model.Enums;
 using VideoDownloader.Model.Subtasks;
 using VideoDownloader.Model.TaskManagers;
 using VideoDownloader.Model.TaskParameter;
-using Common.Extensions;
-using DownloaderCommon;
-using DownloaderCommon.Actions;
-using DownloaderCommon.CustomEventArgs;
-using DownloaderCommon.Errors;
+using VideoDownloader.Model;
+using VideoDownloader.Model.Actions;
+using VideoDownloader.Model.CustomEventArgs;
+using VideoDownloader.Model.Errors;
 
 namespace VideoDownloader.Model.Tasks
 {

@@ -5,9 +5,9 @@ using VideoDownloader.Model.CustomEventArgs;
 using VideoDownloader.Model.Enums;
 using VideoDownloader.Model.Subtasks;
 using VideoDownloader.Model.TaskParameter;
-using DownloaderCommon.Actions;
-using DownloaderCommon.CustomEventArgs;
-using DownloaderCommon.Errors;
+using VideoDownloader.Model.Actions;
+using VideoDownloader.Model.CustomEventArgs;
+using VideoDownloader.Model.Errors;
 using NLog;
 using VideoDownloader.Model.Conversion;
 

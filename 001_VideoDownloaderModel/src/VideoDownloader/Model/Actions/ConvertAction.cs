@@ -1,4 +1,4 @@
-using Common.Tools;
+using VideoDownloader.Common.Tools;
 using AlvaLin;
 using VideoDownloader.Model.Conversion;
 

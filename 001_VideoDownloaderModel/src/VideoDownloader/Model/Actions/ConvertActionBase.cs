@@ -1,9 +1,9 @@
-using Common.Tools;
-using DownloaderCommon;
-using DownloaderCommon.Actions;
-using DownloaderCommon.CustomEventArgs;
-using DownloaderCommon.Errors;
-using DownloaderCommon.ThreadSafeQueue;
+using VideoDownloader.Common.Tools;
+using VideoDownloader.Model;
+using VideoDownloader.Model.Actions;
+using VideoDownloader.Model.CustomEventArgs;
+using VideoDownloader.Model.Errors;
+using VideoDownloader.Model.ThreadSafeQueue;
 using AlvaLin;
 using NLog;
 using System;

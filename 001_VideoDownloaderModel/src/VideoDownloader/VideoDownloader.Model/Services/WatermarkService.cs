@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Common.Tools.License;
+using VideoDownloader.Common.Tools.License;
 using SelriRen;
 
 namespace VideoDownloader.Model.Services

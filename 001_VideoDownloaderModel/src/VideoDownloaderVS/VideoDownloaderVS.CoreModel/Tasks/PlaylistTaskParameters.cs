@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using AlvaLin;
-using VideoDownloader.GlobalSettings;
 using VideoDownloader.Model.Conversion;
 
 namespace VideoDownloader.Model.TaskParameter

@@ -11,6 +11,12 @@ namespace VideoDownloader.Model.Errors
         public const uint InitializationFailed = Namespace + 2;
         public const uint ConversionFailed = Namespace + 3;
         public const uint Unknown = Namespace + 4;
+        public const uint CannotOpenFile = Namespace + 5;
+        public const uint ConversionInitializeFailed = Namespace + 6;
+        public const uint InternalConversionError = Namespace + 7;
+        public const uint NoOutFile = Namespace + 8;
+        public const uint NotExistingFolder = Namespace + 9;
+        public const uint OutputFileNotFound = Namespace + 10;
 
         public uint Error { get; set; }
         

@@ -2,19 +2,18 @@ using System;
 using System.ComponentModel;
 using System.IO;
 using System.Timers;
-using Common;
-using Common.CodecProfiles;
-using Common.Presets;
-using Common.Services;
-using Common.Tools;
-using DownloaderCommon.Errors;
+using VideoDownloader.Common;
+using VideoDownloader.Common.CodecProfiles;
+using VideoDownloader.Common.Presets;
+using VideoDownloader.Common.Tools;
+using VideoDownloader.Model.Errors;
 using AlvaLin;
 using FMMediaFormatsLib;
 using FMMediaSourceLib;
 using FMVideoConverterLib;
 using NLog;
 using FormatFile = FMMediaFormatsLib.FormatFile;
-using DownloaderState = DownloaderCommon.State;
+using DownloaderState = VideoDownloader.Model.State;
 using IFormatCodecVideo = FMMediaFormatsLib.IFormatCodecVideo;
 
 namespace VideoDownloader.Model.Conversion

@@ -1,5 +1,4 @@
-using Common;
-using Common.Conversion;
+using VideoDownloader.Common;
 using AlvaLin;
 using FMMediaFormatsLib;
 using FMMediaSourceLib;
@@ -38,8 +37,8 @@ namespace VideoDownloader.Model.Conversion
             if (videoResult != 0 || audioResult != 0)
             {
                 Logger.Error("Cannot open mediasource from selected file");
-                Error = DownloaderCommon.Errors.ConversionError.ConversionInitializeFailed;
-                State = DownloaderCommon.State.Error;
+                Error = VideoDownloader.Model.Errors.ConversionError.ConversionInitializeFailed;
+                State = VideoDownloader.Model.State.Error;
                 OnErrorOccured();
             }
             var source = new MediaSourceSyncReader();

@@ -24,7 +24,9 @@ namespace VideoDownloader.Tools.Mediator
         EditAccountCancelled,
 
         AccountChanged,
-        CloseAccountDropOuts
+        CloseAccountDropOuts,
+
+        SignalReceived
 
 
     }

@@ -1,5 +1,5 @@
-using Common.Tools;
-using DownloaderCommon;
+using VideoDownloader.Common.Tools;
+using VideoDownloader.Model;
 namespace VideoDownloader.Model.Actions
 {
     public class SimpleFileOperations : IFileOperations

@@ -1,0 +1,7 @@
+namespace VideoDownloader.Common.Tools
+{
+    public interface IFileOperations
+    {
+        void RemoveFile(string filename);
+    }
+}
