@@ -33,5 +33,7 @@ namespace AlvaLin
         /// </summary>
         public string m_thumbnail;
 
+        public abstract void Visit(IInfoVisitor visitor);
+
     }
 }

@@ -10,5 +10,10 @@ namespace AlvaLin
     public class FullEpisodeInfo : AbstractInfo
     {
         public ArrayListSingleVideo m_videoInfo = new ArrayListSingleVideo();
+
+        public override void Visit(IInfoVisitor visitor)
+        {
+            visitor.Visit(this);
+        }
     }
 }

@@ -8,5 +8,10 @@ namespace AlvaLin
     public class ListListVideoInfo : AbstractInfo
     {
         public List<ListVideoInfo> m_listInfo = new List<ListVideoInfo>();
+
+        public override void Visit(IInfoVisitor visitor)
+        {
+            visitor.Visit(this);
+        }
     }
 }

@@ -9,5 +9,10 @@ namespace AlvaLin
     public class ListVideoInfo : AbstractInfo
     {
         public List<SingleVideoInfo> m_videoInfo = new List<SingleVideoInfo>();
+
+        public override void Visit(IInfoVisitor visitor)
+        {
+            visitor.Visit(this);
+        }
     }
 }

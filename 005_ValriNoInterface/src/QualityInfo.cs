@@ -82,5 +82,23 @@ namespace AlvaLin
         public QualityInfo()
         {
         }
+
+        /// <summary>
+        /// The quality plays on iPod / iPhone as it is (set by the parser)
+        /// </summary>
+        public bool IPodQuality;
+
+        public virtual void Visit(IQualityInfoVisitor visitor)
+        {
+            visitor.Visit(this);
+        }
+
+        /// <summary>
+        /// The quality as the user gets it, with its sound; a single link already holds both
+        /// </summary>
+        public virtual QualityInfo GetVideoAndAudioQuality(Func<double, long> audioSizeByBitrate)
+        {
+            return this;
+        }
     }
 }

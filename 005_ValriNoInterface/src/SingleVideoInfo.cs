@@ -26,6 +26,16 @@ namespace AlvaLin
             get { return m_videoLink; }
         }
 
+        /// <summary>
+        /// Separate audio link of the video, if the site gives one
+        /// </summary>
+        public QualityInfo AudioLink { get; set; }
+
+        public override void Visit(IInfoVisitor visitor)
+        {
+            visitor.Visit(this);
+        }
+
         public void AddVideoLinkInfo(QualityInfo info)
         {
             info.m_pageUrl = m_url;

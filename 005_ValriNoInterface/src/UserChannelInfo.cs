@@ -11,5 +11,9 @@ namespace AlvaLin
         public ListVideoInfo m_favoritesInfo = new ListVideoInfo();
         public ListListVideoInfo m_listInfo = new ListListVideoInfo();
 
+        public override void Visit(IInfoVisitor visitor)
+        {
+            visitor.Visit(this);
+        }
     }
 }

@@ -15,6 +15,9 @@ namespace AlvaLin
 
             DetectorHelper.AssingProtocol(m_videoInfo);
 
+            if (level == DetectMode.Restore)
+                level = DetectMode.http;
+
             if (HttpGen.Instance().UseProxy && (level == DetectMode.ffmpeg))
                 level = DetectMode.http;
 
@@ -32,9 +35,8 @@ namespace AlvaLin
 
         private void ProcessDetect(SingleVideoInfo info, DetectMode level)
         {
-            for (int i = 0; i < info.VideoLink.Count; i++)
+            foreach (QualityInfo m_qualityInfo in new List<QualityInfo>(info.VideoLink))
             {
-                QualityInfo m_qualityInfo = info.VideoLink[i];
                 if ((level == DetectMode.http) || ((level == DetectMode.ffmpeg) && (m_qualityInfo.m_protocol == Protocol.RTMP)))
                 {
                     ThreadPool.QueueUserWorkItem(o => { ProcessDetectResult(DetectorHelper.ProcessNormalDetect(m_qualityInfo)); });

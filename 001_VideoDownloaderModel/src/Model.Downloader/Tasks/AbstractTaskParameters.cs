@@ -17,6 +17,8 @@ namespace VideoDownloader.Model.TaskParameter
 
         public Dictionary<SingleVideoInfo, QualityInfo> VideoQualityInfoMap { get; set; }
 
+        public AbstractSelectionResult SelectionResult { get { return _selectionResult; } }
+
         private readonly ISubtaskInfo _info;
         public ISubtaskInfo Info { get { return _info; } }
 

@@ -25,7 +25,7 @@ namespace VideoDownloader.Model
             TimeSpan duration,
             PersistentParameters persistentParameters,
             bool needToExportToiTunes,
-            bool isAutomationEnabled)
+            bool isAutomationEnabled = false)
             : base(needToExportToiTunes, outputPath, outputType, action, videoInfo, persistentParameters)
         {
             _duration = duration;

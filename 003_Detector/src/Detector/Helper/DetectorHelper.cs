@@ -69,6 +69,28 @@ namespace ValriNo
             return m_result;
         }
 
+        internal static DetectResult ProcessFFMpegDetect(QualityInfo l, MediaSourceFile source)
+        {
+            DetectResult m_result = new DetectResult();
+
+            m_result.QualityInfo = l;
+            m_result.isAlive = source.Open(l.m_url) == 0;
+            if (m_result.isAlive)
+            {
+                m_result.duration = source.DurationOriginal / 1000000;
+                var video = source.GetTrackCodecFormat(0, 0) as FMMediaFormatsLib.FormatCodecVideo;
+                var audio = source.GetTrackCodecFormat(1, 0) as FMMediaFormatsLib.FormatCodecAudio;
+                if (video != null)
+                    l.m_video = new FormatCodecVideoAdapter(video);
+                if (audio != null)
+                    l.m_audio = new FormatCodecAudioAdapter(audio);
+                if (l.m_protocol == Protocol.HTTP)
+                    l.m_size = GetFileLength(l);
+                source.Close();
+            }
+            return m_result;
+        }
+
         private static long GetFileLength(QualityInfo qInfo)
         {
             long m_size = 0;

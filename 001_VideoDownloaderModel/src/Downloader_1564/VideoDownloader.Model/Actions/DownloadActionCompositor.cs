@@ -6,7 +6,7 @@ using VideoDownloader.Model.Errors;
 
 namespace VideoDownloader.Model.Actions
 {
-	public class DownloadActionCompositor : IDownloadAction
+	public class DownloadActionCompositor : IDownloadAction, IEnumerable<IDownloadAction>
 	{
 		#region Private members
 

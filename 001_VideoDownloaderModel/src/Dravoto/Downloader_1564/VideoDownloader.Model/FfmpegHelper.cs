@@ -24,6 +24,14 @@ namespace VideoDownloader.Model
             }
         }
 
+        /// <summary>
+        /// ffmpeg was found where the product installs it
+        /// </summary>
+        public static bool IsFound
+        {
+            get { return _ffmpegExePath != null; }
+        }
+
         private static string GetFfmpegFilename()
         {
             if (File.Exists(@"FmLib\ffmpeg.exe"))

@@ -4,6 +4,13 @@ namespace VideoDownloader.Model
 {
     public class MediaPathCreator
     {
+        private readonly string _tempFolderName;
+
+        public MediaPathCreator(string tempFolderName)
+        {
+            _tempFolderName = tempFolderName;
+        }
+
         public static string CreateAudioPath(string outputFilename)
         {
             return CreatePathWithFileSuffix(outputFilename, "audio");

@@ -5,7 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using VideoDownloader.Common;
-using VideoDownloader.Common.Mediator;
+using VideoDownloader.Tools.Mediator;
 using VideoDownloader.Common.Tools;
 using VideoDownloader.Model;
 using VideoDownloader.Model.Actions;
@@ -76,7 +76,7 @@ namespace VideoDownloader.Model.Subtasks
 
             _conversionType = selectionResult.OutputType.ToConversionType();
 
-            Mediator<ViewModelMessage>.Instance.Register(ClearFilesOnAppClosing, ViewModelMessage.SignalReceived);
+            Mediator.Instance.Register(ClearFilesOnAppClosing, ViewModelMessage.SignalReceived);
 
             InitActions();
         }

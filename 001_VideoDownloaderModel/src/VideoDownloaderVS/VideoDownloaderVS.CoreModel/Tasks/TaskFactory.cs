@@ -10,15 +10,15 @@ namespace VideoDownloader.Model.Tasks
             ITask newTask = null;
             if (taskParameters is TaskParameter.VideoTaskParameters)
             {
-                newTask = new VideoTask(taskParameters as TaskParameter.VideoTaskParameters);                
+                newTask = new VideoTask(taskParameters.Info, (VideoSelectionResult)taskParameters.SelectionResult, true);                
             }
             else if (taskParameters is TaskParameter.EpisodesTaskParameters)
             {
-                newTask = new EpisodesTask(taskParameters as TaskParameter.EpisodesTaskParameters);
+                newTask = new EpisodesTask(taskParameters.Info, taskParameters.SelectionResult, true);
             }
             else if (taskParameters is TaskParameter.PlaylistTaskParameters)
             {
-                newTask = new PlaylistTask(taskParameters as TaskParameter.PlaylistTaskParameters, parentQueue);
+                newTask = new PlaylistTask(parentQueue, taskParameters.Info, (PlaylistSelectionResult)taskParameters.SelectionResult);
             }
 
             if (newTask == null)

@@ -221,7 +221,7 @@ namespace VideoDownloader.Model.Conversion
 
         private void SetCodecAudio()
         {
-            FormatCodecAudio fileFormat = _mediaSource.GetTrackCodecFormat(StreamType.Audio, 0);
+            FormatCodecAudio fileFormat = (FormatCodecAudio)_mediaSource.GetTrackCodecFormat(StreamType.Audio, 0);
             FormatCodecAudio outputCodecAudio = _converterUtils.OutputFormatAudio(_selectedPreset, fileFormat);
             _videoConverter.SetTrackFormat(StreamType.Audio, 0, outputCodecAudio);
             _formatCodecAudio = fileFormat;
