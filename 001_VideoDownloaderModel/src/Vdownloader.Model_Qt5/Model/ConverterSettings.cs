@@ -55,7 +55,7 @@ namespace VideoDownloader.Model.Conversion
         {
             var lists = new Dictionary<string, List<Preset>>();
             string path = Path.GetDirectoryName(Assembly.GetAssembly(typeof(ProfilesXML)).CodeBase);
-            if (path != null) path = path.Replace(@"file:\", "");
+            if (path != null) path = path.Replace(@"file:\", "").Replace("file:", "");
 
             string downloaderProfilesPath;
             if (path != null)

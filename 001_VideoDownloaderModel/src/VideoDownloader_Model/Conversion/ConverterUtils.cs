@@ -344,8 +344,7 @@ namespace VideoDownloader.Model.Conversion
 
         public FormatFile GetFileFormat(FormatFile sourceFormat, Preset preset)
         {
-            FormatFile fileFormat = (FormatFile)Activator.CreateInstance(
-                Type.GetTypeFromCLSID(new Guid("5CA42ABA-47BB-43DA-9AD2-A7C125A31F3D")));
+            FormatFile fileFormat = new FormatFile();
 
             if (!string.IsNullOrWhiteSpace(preset.FormatFile.Format))
             {
@@ -448,7 +447,7 @@ namespace VideoDownloader.Model.Conversion
 
             if (inputFormatAudio != null && preset.Audio != null)
             {
-                outputFormatAudio = (FormatCodecAudio)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("B666A837-BA9D-4894-9977-1037C562A1FF")));
+                outputFormatAudio = new FormatCodecAudio();
 
                 if (!string.IsNullOrEmpty(preset.Audio.CodecSTR))
                 {
