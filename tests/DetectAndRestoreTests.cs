@@ -1,0 +1,127 @@
+using System;
+using System.IO;
+using System.Linq;
+using AlvaLin;
+using AlvaLin.BusinessLogic.Advantage;
+using Tests.Helpers;
+using VideoDownloader.Model;
+using VideoDownloader.Model.Enums;
+using VideoDownloader.Model.Subtasks;
+using VideoDownloader.Model.TaskParameter;
+using Xunit;
+
+namespace Tests
+{
+    [Collection("Jobs")]
+    public class DetectAndRestoreTests : IDisposable
+    {
+        private readonly LocalServer _server = new LocalServer();
+        private readonly string _folder = LocalServer.TempFolder();
+
+        public DetectAndRestoreTests()
+        {
+            FvdBrandingFeature.Purchased = true;
+        }
+
+        public void Dispose()
+        {
+            FvdBrandingFeature.Purchased = false;
+            _server.Dispose();
+        }
+
+        [Fact]
+        public void Http_mode_keeps_live_links_with_their_size_and_drops_dead_ones()
+        {
+            var info = Jobs.VideoInfo(_server.Add("alive.flv", LocalServer.RandomBytes(1234)), "Links", FormatType.FLV);
+            info.AddVideoLinkInfo(new QualityInfo(_server.Url("dead.flv")));
+            var detector = new Detector();
+
+            detector.Open(info, DetectMode.http);
+
+            Assert.True(Jobs.WaitFor(() => detector.isCompleted, 30));
+            Assert.Equal(1234, info.VideoLink.Single().m_size);
+        }
+
+        [Fact]
+        public void Ffmpeg_mode_reads_the_duration_of_a_served_video()
+        {
+            var info = Jobs.VideoInfo(_server.Add("duration.mp4", Jobs.SampleVideo()), "Duration", FormatType.MP4);
+            var detector = new Detector();
+
+            detector.Open(info, DetectMode.ffmpeg);
+
+            Assert.True(Jobs.WaitFor(() => detector.isCompleted, 30));
+            Assert.Equal(2, info.m_duration);
+            Assert.Equal(320, info.VideoLink[0].m_video.Width);
+        }
+
+        [Fact]
+        public void Auto_mode_for_YouTube_fills_the_mapped_codec_values()
+        {
+            var info = Jobs.VideoInfo(_server.Add("yt.mp4", LocalServer.RandomBytes(100)), "YouTube", FormatType.MP4);
+            info.m_siteID = SiteID.YouTube;
+            info.VideoLink[0].m_qualityID = QualityID.YouTube_720_192K_AACLC6;
+            var detector = new Detector();
+
+            detector.Open(info, DetectMode.auto);
+
+            Assert.True(Jobs.WaitFor(() => detector.isCompleted, 30));
+            Assert.Equal(1280, info.VideoLink[0].m_video.Width);
+            Assert.Equal(CodecID.H264, info.VideoLink[0].m_video.CodecID);
+            Assert.Equal(CodecID.AACLC, info.VideoLink[0].m_audio.CodecID);
+        }
+
+        [Fact]
+        public void A_half_downloaded_video_resumes_from_the_bytes_on_disk()
+        {
+            var bytes = LocalServer.RandomBytes(300000);
+            var info = Jobs.VideoInfo(_server.Add("resume.mp4", bytes), "Resume", FormatType.MP4);
+            var output = Path.Combine(_folder, "resume.mp4");
+            File.WriteAllBytes(output, bytes.Take(100000).ToArray());
+            var task = Jobs.CreateTask(info, output, TaskAction.Download, parameters: new PersistentParameters(TaskAction.Download, new[] { output }));
+
+            task.Start(null);
+
+            Assert.True(Jobs.WaitFor(() => task.State == State.Finished));
+            Assert.Equal(bytes, File.ReadAllBytes(output));
+            Assert.Equal(200000, _server.BytesSent);
+        }
+
+        [Fact]
+        public void A_download_cut_by_the_server_restores_through_RestoreAction_and_continues()
+        {
+            var bytes = LocalServer.RandomBytes(300000);
+            var info = Jobs.VideoInfo(_server.Add("cut.mp4", bytes), "Cut", FormatType.MP4);
+            var output = Path.Combine(_folder, "cut.mp4");
+            _server.CutAfter = 120000;
+            var first = Jobs.CreateTask(info, output, TaskAction.Download);
+            first.Start(null);
+            Assert.True(Jobs.WaitFor(() => first.State == State.Error));
+            Assert.Equal(120000, new FileInfo(output).Length);
+
+            var parameters = new PersistentParameters(TaskAction.Download, new[] { output });
+            var selection = new VideoSelectionResult(info, new VideoDownloader.Model.Parsing.Link(info.VideoLink[0], TimeSpan.Zero), output, TaskAction.Download,
+                OutputType.FromActionAndQualityInfo(TaskAction.Download, info.VideoLink[0], VideoDownloader.Model.Conversion.ConversionType.Unknown), TimeSpan.Zero, parameters, false);
+            var subtask = SubtaskFactory.CreatePlaylistSubtask(new TaskInfo { AbstractInfo = info }, selection, output, info, PlaylistQuality.FullHDQuality, info.VideoLink[0], parameters);
+            Assert.Equal(TaskAction.Restore, subtask.CurrentAction);
+            subtask.QueueItemReadyToStart += (sender, e) => subtask.Start(null);
+
+            Assert.True(Jobs.WaitFor(() => subtask.CurrentAction == TaskAction.Download && subtask.State == State.Finished, 20), subtask.CurrentAction + " " + subtask.State + " " + subtask.Error);
+            Assert.Equal(bytes, File.ReadAllBytes(output));
+        }
+
+        [Fact]
+        public void A_finished_persistent_item_reports_finished_at_once()
+        {
+            var info = Jobs.VideoInfo(_server.Url("done.mp4"), "Done", FormatType.MP4);
+            var parameters = new PersistentParameters(TaskAction.Download, new string[0], true);
+            var selection = new VideoSelectionResult(info, new VideoDownloader.Model.Parsing.Link(info.VideoLink[0], TimeSpan.Zero), _folder, TaskAction.Download,
+                OutputType.FromActionAndQualityInfo(TaskAction.Download, info.VideoLink[0], VideoDownloader.Model.Conversion.ConversionType.Unknown), TimeSpan.Zero, parameters, false);
+
+            var subtask = SubtaskFactory.CreatePlaylistSubtask(new TaskInfo(), selection, _folder, info, PlaylistQuality.FullHDQuality, info.VideoLink[0], parameters);
+
+            Assert.IsType<FinishedSubtask>(subtask);
+            Assert.Equal(State.Finished, subtask.State);
+        }
+    }
+}
