@@ -15,7 +15,11 @@ namespace VideoDownloader.Model.TaskParameter
             _info = info;
         }
 
-        public Dictionary<SingleVideoInfo, QualityInfo> VideoQualityInfoMap { get; set; }
+        public Dictionary<SingleVideoInfo, QualityInfo> VideoQualityInfoMap
+        {
+            get { return _selectionResult.VideoQualityInfoMap; }
+            set { _selectionResult.VideoQualityInfoMap = value; }
+        }
 
         public AbstractSelectionResult SelectionResult { get { return _selectionResult; } }
 

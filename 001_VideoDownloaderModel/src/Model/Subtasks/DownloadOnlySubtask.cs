@@ -18,7 +18,7 @@ namespace VideoDownloader.Model.Subtasks
 
 		private double _progress;
 
-		private State _state;
+		private State _state = State.Initialized;
 
 		private readonly AlvaLin.SingleVideoInfo _videoInfo;
 

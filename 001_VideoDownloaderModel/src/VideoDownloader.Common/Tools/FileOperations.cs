@@ -37,8 +37,14 @@ namespace VideoDownloader.Common.Tools
 
         public static void RemoveFolder(string path)
         {
-            if (!string.IsNullOrEmpty(path) && Directory.Exists(path))
-                Directory.Delete(path, true);
+            try
+            {
+                if (!string.IsNullOrEmpty(path) && Directory.Exists(path))
+                    Directory.Delete(path, true);
+            }
+            catch (DirectoryNotFoundException)
+            {
+            }
         }
     }
 }

@@ -155,14 +155,24 @@ namespace VideoDownloader.Model.Actions
 
         public void Wait()
         {
+            var working = _state == State.Working;
             SetState(State.Waiting);
+            if (working)
+                _downloader.Pause();
         }
 
         public int Continue(int count)
         {
-            if (count <= 0 || (_state != State.Initialized && _state != State.Waiting))
+            if (count < 0)
                 return 0;
-            Start(null);
+            if (_state.IsWorkingInQueue())
+                return 1;
+            if (count == 0 || (_state != State.Initialized && _state != State.Waiting))
+                return 0;
+            if (_state == State.Waiting && _downloader != null)
+                _downloader.Start();
+            else
+                Start(null);
             return 1;
         }
 
