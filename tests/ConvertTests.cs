@@ -57,6 +57,12 @@ namespace Tests
 
             Assert.IsType<DownloadAndConvertWithLogoSubtask>(Subtask(unpaid));
             Assert.IsType<DownloadOnlySubtask>(Subtask(paid));
+
+            unpaid.Start(null);
+            Assert.True(Jobs.WaitFor(() => unpaid.State == State.Finished || unpaid.State == State.Error, 120), "state " + unpaid.State);
+            Assert.Equal(State.Finished, unpaid.State);
+            Assert.Equal("video,audio", Jobs.Streams(Path.Combine(_folder, "unpaid.mp4")));
+            Assert.InRange(Jobs.Duration(Path.Combine(_folder, "unpaid.mp4")), 7.5, 8.5);
         }
 
         [Fact]

@@ -231,10 +231,11 @@ namespace FMMediaSourceLib
 
         public int Height { get; private set; }
 
+        /// <summary>Opens the image; the native engine took Windows paths, so backslashes separate folders</summary>
         public int Open(string fileName)
         {
-            FileName = fileName;
-            return System.IO.File.Exists(fileName) ? 0 : 1;
+            FileName = System.IO.Path.GetFullPath(fileName.Replace('\\', System.IO.Path.DirectorySeparatorChar));
+            return System.IO.File.Exists(FileName) ? 0 : 1;
         }
 
         public void SetSizeBySampleAspect(int width, int height, int sampleAspectX, int sampleAspectY)

@@ -77,6 +77,17 @@ namespace Tests.Helpers
             }
         }
 
+        public static double Duration(string path)
+        {
+            var info = new ProcessStartInfo("ffprobe", "-v error -show_entries format=duration -of csv=p=0 \"" + path + "\"") { UseShellExecute = false, RedirectStandardOutput = true };
+            using (var process = Process.Start(info))
+            {
+                var output = process.StandardOutput.ReadToEnd().Trim();
+                process.WaitForExit();
+                return double.Parse(output, System.Globalization.CultureInfo.InvariantCulture);
+            }
+        }
+
         public static string FormatName(string path)
         {
             var info = new ProcessStartInfo("ffprobe", "-v error -show_entries format=format_name -of csv=p=0 \"" + path + "\"") { UseShellExecute = false, RedirectStandardOutput = true };
