@@ -14,30 +14,29 @@ namespace VideoDownloader.Model
         private readonly TaskAction _action;
         private readonly ConversionType _conversionType;
         private readonly string _sourceExtension;
-        private readonly CodecID _audioCodec;
 
-        public OutputType(TaskAction action, ConversionType conversionType, string sourceExtension, CodecID audioCodec)
+        public OutputType(TaskAction action, ConversionType conversionType, string sourceExtension)
         {
             _action = action;
             _conversionType = conversionType;
             _sourceExtension = string.IsNullOrEmpty(sourceExtension) ? "flv" : sourceExtension;
-            _audioCodec = audioCodec;
         }
 
         public static OutputType FromActionAndQualityInfo(TaskAction action, QualityInfo qualityInfo, ConversionType conversionType)
         {
             var extension = qualityInfo.m_formatType != null ? qualityInfo.m_formatType.ToString() : null;
-            var audioCodec = qualityInfo.m_audio != null ? qualityInfo.m_audio.CodecID : CodecID.FM_CODEC_ID_NONE;
-            return new OutputType(action, conversionType, extension, audioCodec);
+            return new OutputType(action, conversionType, extension);
         }
 
         /// <summary>
-        /// The conversion asked for, else the one that keeps the downloaded format
+        /// The conversion asked for, else MP3 for an audio track, else the one that keeps the downloaded format
         /// </summary>
         public ConversionType ToConversionType()
         {
-            if (_conversionType != ConversionType.Unknown || _action == TaskAction.Extract)
+            if (_conversionType != ConversionType.Unknown)
                 return _conversionType;
+            if (_action == TaskAction.Extract)
+                return ConversionType.MP3;
             switch (_sourceExtension)
             {
                 case "mp4":
@@ -59,7 +58,6 @@ namespace VideoDownloader.Model
             switch (_action)
             {
                 case TaskAction.Extract:
-                    return _audioCodec == CodecID.FM_CODEC_ID_MP3 ? ".mp3" : ".m4a";
                 case TaskAction.Convert:
                 case TaskAction.ConvertWithLogo:
                     return GetConversionExtension(ToConversionType());
