@@ -39,7 +39,8 @@ namespace Tests
 
             task.Start(null);
 
-            Assert.True(Jobs.WaitFor(() => task.State == State.Finished || task.State == State.Error, 120), "state " + task.State);
+            Assert.True(Jobs.WaitFor(() => task.GetCompletedTasksCount() + task.GetFailedTasksCount() == 3, 120), "state " + task.State);
+            Assert.Equal(State.Finished, task.State);
             Assert.Equal(new[] { "One.mp4", "Three.mp4", "Two 2.mp4" }, Directory.GetFiles(_folder).Select(Path.GetFileName).OrderBy(name => name));
         }
 
@@ -50,7 +51,7 @@ namespace Tests
 
             task.Start(null);
 
-            Assert.True(Jobs.WaitFor(() => task.State == State.Finished || task.State == State.Error, 180), "state " + task.State);
+            Assert.True(Jobs.WaitFor(() => task.GetCompletedTasksCount() + task.GetFailedTasksCount() == 2, 180), "state " + task.State);
             Assert.All(new[] { "Song A.mp3", "Song B.mp3" }, name => Assert.Equal("audio", Jobs.Streams(Path.Combine(_folder, name))));
         }
 
@@ -69,10 +70,10 @@ namespace Tests
             Assert.True(Jobs.WaitFor(() =>
             {
                 most = Math.Max(most, task.WorkingTasksCount);
-                return task.State == State.Finished || task.State == State.Error;
+                return task.GetCompletedTasksCount() + task.GetFailedTasksCount() == 2;
             }, 120));
             Assert.Equal(1, most);
-            Assert.Equal(State.Finished, task.State);
+            Assert.Equal(2, task.GetCompletedTasksCount());
         }
 
         [Fact]

@@ -13,6 +13,13 @@ namespace Tests.Helpers
     /// </summary>
     public sealed class LocalServer : IDisposable
     {
+        static LocalServer()
+        {
+            // The UI read the library's resources on its own thread first; under Mono, first reads from several
+            // worker threads at once can fail to load System.Resources.Extensions.
+            VideoDownloader.Model.MediaPathCreator.CreateRandomPathInTempFolder();
+        }
+
         private readonly HttpListener _listener = new HttpListener();
         private readonly Dictionary<string, byte[]> _files = new Dictionary<string, byte[]>();
         private readonly Thread _thread;
