@@ -15,18 +15,8 @@ using Xunit;
 
 namespace Tests
 {
-    [Collection("Jobs")]
-    public class ConvertTests : IDisposable
+    public class ConvertTests : JobTest
     {
-        private readonly LocalServer _server = new LocalServer();
-        private readonly string _folder = LocalServer.TempFolder();
-
-        public void Dispose()
-        {
-            FvdBrandingFeature.Purchased = false;
-            _server.Dispose();
-        }
-
         [Theory]
         [InlineData(ConversionType.MP3, "mp3", "audio")]
         [InlineData(ConversionType.AVI, "avi", "video,audio")]

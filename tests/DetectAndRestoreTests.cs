@@ -12,23 +12,8 @@ using Xunit;
 
 namespace Tests
 {
-    [Collection("Jobs")]
-    public class DetectAndRestoreTests : IDisposable
+    public class DetectAndRestoreTests : JobTest
     {
-        private readonly LocalServer _server = new LocalServer();
-        private readonly string _folder = LocalServer.TempFolder();
-
-        public DetectAndRestoreTests()
-        {
-            FvdBrandingFeature.Purchased = true;
-        }
-
-        public void Dispose()
-        {
-            FvdBrandingFeature.Purchased = false;
-            _server.Dispose();
-        }
-
         [Fact]
         public void Http_mode_keeps_live_links_with_their_size_and_drops_dead_ones()
         {

@@ -13,23 +13,8 @@ using Xunit;
 
 namespace Tests
 {
-    [Collection("Jobs")]
-    public class DownloadTests : IDisposable
+    public class DownloadTests : JobTest
     {
-        private readonly LocalServer _server = new LocalServer();
-        private readonly string _folder = LocalServer.TempFolder();
-
-        public DownloadTests()
-        {
-            FvdBrandingFeature.Purchased = true;
-        }
-
-        public void Dispose()
-        {
-            FvdBrandingFeature.Purchased = false;
-            _server.Dispose();
-        }
-
         [Fact]
         public void A_served_file_downloads_through_the_task_manager_to_the_same_bytes()
         {

@@ -11,23 +11,8 @@ using Xunit;
 
 namespace Tests
 {
-    [Collection("Jobs")]
-    public class ExtractAndMixTests : IDisposable
+    public class ExtractAndMixTests : JobTest
     {
-        private readonly LocalServer _server = new LocalServer();
-        private readonly string _folder = LocalServer.TempFolder();
-
-        public ExtractAndMixTests()
-        {
-            FvdBrandingFeature.Purchased = true;
-        }
-
-        public void Dispose()
-        {
-            FvdBrandingFeature.Purchased = false;
-            _server.Dispose();
-        }
-
         [Fact]
         public void Extraction_of_a_served_video_gives_its_audio_track_alone()
         {

@@ -15,23 +15,8 @@ using Xunit;
 
 namespace Tests
 {
-    [Collection("Jobs")]
-    public class PlaylistTests : IDisposable
+    public class PlaylistTests : JobTest
     {
-        private readonly LocalServer _server = new LocalServer();
-        private readonly string _folder = LocalServer.TempFolder();
-
-        public PlaylistTests()
-        {
-            FvdBrandingFeature.Purchased = true;
-        }
-
-        public void Dispose()
-        {
-            FvdBrandingFeature.Purchased = false;
-            _server.Dispose();
-        }
-
         [Fact]
         public void A_playlist_of_three_served_videos_downloads_all_named_from_their_titles()
         {

@@ -21,18 +21,8 @@ using Xunit;
 
 namespace Tests
 {
-    [Collection("Jobs")]
-    public class SettingsAndMediaTests : IDisposable
+    public class SettingsAndMediaTests : JobTest
     {
-        private readonly LocalServer _server = new LocalServer();
-        private readonly string _folder = LocalServer.TempFolder();
-
-        public void Dispose()
-        {
-            FvdBrandingFeature.Purchased = false;
-            _server.Dispose();
-        }
-
         [Fact]
         public void The_size_estimate_follows_the_bitrates_of_the_quality_and_the_conversion()
         {
