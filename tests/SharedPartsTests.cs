@@ -100,6 +100,20 @@ namespace Tests
         }
 
         [Fact]
+        public void Error_handlers_and_messages_map_codes_to_categories()
+        {
+            var handler = new VideoDownloader.Model.ErrorHandlers.DownloaderErrorHandler();
+            Assert.Equal(ErrorMessageCategory.ConnectionProblems, handler.ParseError(129).GetMessageCategory());
+            Assert.Equal(ErrorMessageCategory.NoVideoFound, handler.ParseError(19).GetMessageCategory());
+            Assert.Equal(ErrorMessageCategory.WrongProxy, handler.ParseError(131).GetMessageCategory());
+            Assert.Equal(ErrorMessageCategory.Unknown, handler.ParseError(1).GetMessageCategory());
+            Assert.Equal(ErrorMessageCategory.ConversionFailed, new VideoDownloader.Model.ErrorHandlers.ConverterErrorHandler().ParseError(VideoDownloader.Model.Errors.ConversionError.ConversionFailed).GetMessageCategory());
+            Assert.Equal(VideoDownloader.Common.DravotoCommon.MsgTitleNoVideo, VideoDownloader.Model.Parsing.ParsingErrorHandler.GetMessage(ParsingResult.NoLinks));
+            Assert.NotNull(AlvaLin.SiteID.YouTube.GetSiteThumbnail());
+            Assert.NotNull(new VideoDownloader.Model.Parsing.ThumbnailTools().FitImage(null));
+        }
+
+        [Fact]
         public void State_foreground_rules()
         {
             var states = new[] { State.Finished, State.Error, State.Working };
