@@ -68,29 +68,22 @@ namespace Tests.Helpers
         /// <summary>Stream types ffprobe sees in a file, e.g. "video,audio"</summary>
         public static string Streams(string path)
         {
-            var info = new ProcessStartInfo("ffprobe", "-v error -show_entries stream=codec_type -of csv=p=0 \"" + path + "\"") { UseShellExecute = false, RedirectStandardOutput = true };
-            using (var process = Process.Start(info))
-            {
-                var output = process.StandardOutput.ReadToEnd();
-                process.WaitForExit();
-                return string.Join(",", output.Split(new[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries));
-            }
+            return string.Join(",", Probe(path, "stream=codec_type").Split(new[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries));
         }
 
         public static double Duration(string path)
         {
-            var info = new ProcessStartInfo("ffprobe", "-v error -show_entries format=duration -of csv=p=0 \"" + path + "\"") { UseShellExecute = false, RedirectStandardOutput = true };
-            using (var process = Process.Start(info))
-            {
-                var output = process.StandardOutput.ReadToEnd().Trim();
-                process.WaitForExit();
-                return double.Parse(output, System.Globalization.CultureInfo.InvariantCulture);
-            }
+            return double.Parse(Probe(path, "format=duration"), System.Globalization.CultureInfo.InvariantCulture);
         }
 
         public static string FormatName(string path)
         {
-            var info = new ProcessStartInfo("ffprobe", "-v error -show_entries format=format_name -of csv=p=0 \"" + path + "\"") { UseShellExecute = false, RedirectStandardOutput = true };
+            return Probe(path, "format=format_name");
+        }
+
+        private static string Probe(string path, string entries)
+        {
+            var info = new ProcessStartInfo("ffprobe", "-v error -show_entries " + entries + " -of csv=p=0 \"" + path + "\"") { UseShellExecute = false, RedirectStandardOutput = true };
             using (var process = Process.Start(info))
             {
                 var output = process.StandardOutput.ReadToEnd().Trim();
