@@ -90,12 +90,13 @@ namespace Tests
         }
 
         [Fact]
-        public void An_episode_list_downloads_each_episode()
+        public void An_episode_list_of_the_copy_as_shipped_downloads_each_episode_with_the_branding()
         {
+            FvdBrandingFeature.Purchased = false;
             var episodes = new FullEpisodeInfo { m_url = _server.Url("show"), m_title = "Show" };
-            foreach (var title in new[] { "Episode 1", "Episode 2" })
+            foreach (var title in new[] { "Episode 1", "Episode 2", "Episode 3" })
             {
-                var episode = Jobs.VideoInfo(_server.Add(title.Replace(" ", "") + ".mp4", LocalServer.RandomBytes(50000)), title, FormatType.MP4);
+                var episode = Jobs.VideoInfo(_server.Add(title.Replace(" ", "") + ".mp4", Jobs.SampleVideo()), title, FormatType.MP4);
                 episode.VideoLink[0].m_qualityID = QualityID.H264_AAC_MP4_SD;
                 episodes.m_videoInfo.Add(episode);
             }
@@ -107,8 +108,9 @@ namespace Tests
 
             task.Start(null);
 
-            Assert.True(Jobs.WaitFor(() => task.State == State.Finished || task.State == State.Error, 60), "state " + task.State);
-            Assert.Equal(new[] { "Episode 1.mp4", "Episode 2.mp4" }, Directory.GetFiles(_folder).Select(Path.GetFileName).OrderBy(name => name));
+            Assert.True(Jobs.WaitFor(() => task.State == State.Finished || task.State == State.Error, 180), "state " + task.State);
+            Assert.Equal(State.Finished, task.State);
+            Assert.Equal(new[] { "Episode 1.mp4", "Episode 2.mp4", "Episode 3.mp4" }, Directory.GetFiles(_folder).Select(Path.GetFileName).OrderBy(name => name));
         }
 
         private PlaylistTask PlaylistTask(TaskAction action, ConversionType conversionType, params string[] titles)

@@ -43,7 +43,7 @@ namespace VideoDownloader.Model.Subtasks
         private IDownloadAction _downloadAction;
 
 
-        private State _state;
+        private State _state = State.Initialized;
         private double _processed;
         private IError _error;
         private double _progress;

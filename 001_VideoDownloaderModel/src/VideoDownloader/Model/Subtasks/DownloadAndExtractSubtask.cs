@@ -30,7 +30,7 @@ namespace VideoDownloader.Model.Subtasks
         private OfflineExtractAction _extractAction;
 
         private double _progress;
-        private State _state;
+        private State _state = State.Initialized;
 
         private string _tempFilePath;
 
