@@ -114,6 +114,13 @@ namespace Tests
         }
 
         [Fact]
+        public void Every_SiteID_comes_back_as_itself_from_its_name_as_the_history_reads_it()
+        {
+            foreach (AlvaLin.SiteID site in Enum.GetValues(typeof(AlvaLin.SiteID)))
+                Assert.Equal(site, (AlvaLin.SiteID)Enum.Parse(typeof(AlvaLin.SiteID), site.ToString(), true));
+        }
+
+        [Fact]
         public void State_foreground_rules()
         {
             var states = new[] { State.Finished, State.Error, State.Working };
