@@ -5,6 +5,7 @@ using AlvaLin;
 using VideoDownloader.Model;
 using VideoDownloader.Model.Conversion;
 using VideoDownloader.Model.Enums;
+using VideoDownloader.Model.Errors;
 using VideoDownloader.Model.Parsing;
 using VideoDownloader.Model.TaskManagers;
 using VideoDownloader.Model.TaskParameter;
@@ -39,22 +40,30 @@ public static class Program
         var taskInfo = new TaskInfo { Title = title, Url = url, OutputName = output, SelectedAction = action, SelectedQuality = quality, OutputType = outputType, AbstractInfo = info };
         var task = TaskFactory.CreateTask(new VideoTaskParameters(creator.SelectionResult, taskInfo));
         var ended = new ManualResetEvent(false);
-        task.StateChanged += (sender, e) =>
+        IError error = null;
+        StateChangedEventHandler stateChanged = (sender, e) =>
         {
             Console.WriteLine("state: " + StateName(e.State) + " (" + task.CurrentAction + ")");
+            if (e.State == State.Error)
+                error = e.Error;
             if (e.State == State.Finished || e.State == State.Error)
                 ended.Set();
         };
-        task.ProgressChanged += (sender, e) => Console.Write("\rprogress: {0:0}%   ", e.Progress);
+        ProgressChangedEventHandler progressChanged = (sender, e) => Console.Write("\rprogress: {0:0}%   ", e.Progress);
+        task.StateChanged += stateChanged;
+        task.ProgressChanged += progressChanged;
         TaskManager.Instance.Add(task);
         task.Start(null);
         ended.WaitOne(TimeSpan.FromMinutes(10));
         Thread.Sleep(300);
+        // The end is reported: what the task says after it (a finalizer stopping a conversion that never started) is not shown
+        task.StateChanged -= stateChanged;
+        task.ProgressChanged -= progressChanged;
         Console.WriteLine();
 
         if (task.State != State.Finished)
         {
-            Console.WriteLine("error: " + (task.Error == null ? "none" : task.Error.GetType().Name + " " + task.Error.GetMessageCategory()));
+            Console.WriteLine("error: " + (error == null ? "none" : error.GetType().Name + " " + error.GetMessageCategory()));
             return 1;
         }
         Console.WriteLine("output: " + output + " (" + new FileInfo(output).Length + " bytes)");
