@@ -7,7 +7,6 @@ using VideoDownloader.Model.Enums;
 using VideoDownloader.Model.Interfaces;
 using VideoDownloader.Model.Subtasks;
 using VideoDownloader.Model.ActionParameters;
-using VideoDownloader.Model.Actions;
 using VideoDownloader.Model.Conversion;
 using VideoDownloader.Model.Errors;
 using VideoDownloader.Model.Parsing;

@@ -26,11 +26,6 @@ namespace GlobalSettings
         /// </summary>
         public bool UseProxy { get; set; }
 
-        public void ClearCookie()
-        {
-            _cookie = new CookieContainer();
-        }
-
         public HttpWebRequest CreateRequest(string url)
         {
             return CreateRequest(url, null);

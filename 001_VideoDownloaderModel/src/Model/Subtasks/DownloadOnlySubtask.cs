@@ -5,8 +5,6 @@ using VideoDownloader.Model.Actions;
 using VideoDownloader.Model.CustomEventArgs;
 using VideoDownloader.Model.ErrorHandlers;
 using VideoDownloader.Model.Errors;
-using VideoDownloader.Model.Actions;
-using VideoDownloader.Model.CustomEventArgs;
 using VideoDownloader.Model.Enums;
 using VideoDownloader.Model.TaskParameter;
 

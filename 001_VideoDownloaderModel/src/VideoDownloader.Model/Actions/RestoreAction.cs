@@ -9,7 +9,6 @@ using AlvaLin;
 using MyDownloader.Core;
 using NLog;
 using VideoDownloader.Model.Enums;
-using VideoDownloader.Model.Errors;
 using VideoDownloader.Model.Subtasks;
 
 namespace VideoDownloader.Model.Actions

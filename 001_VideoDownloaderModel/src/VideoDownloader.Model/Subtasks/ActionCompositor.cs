@@ -5,7 +5,6 @@ using VideoDownloader.Model;
 using VideoDownloader.Model.Actions;
 using VideoDownloader.Model.Errors;
 using AlvaLin;
-using VideoDownloader.Model.Actions;
 using VideoDownloader.Model.CustomEventArgs;
 using VideoDownloader.Model.Enums;
 using VideoDownloader.Model.Interfaces;

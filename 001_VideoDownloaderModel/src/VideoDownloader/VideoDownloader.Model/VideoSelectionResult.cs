@@ -6,7 +6,6 @@ using VideoDownloader.Model.Enums;
 using VideoDownloader.Model.Parsing;
 using VideoDownloader.Model.TaskParameter;
 using VideoDownloader.Model.Tasks;
-using VideoDownloader.Model.Utils;
 using VideoDownloader.Tools;
 
 namespace VideoDownloader.Model

@@ -2,7 +2,6 @@ namespace VideoDownloader.Model.ErrorHandlers
 {
     using VideoDownloader.Model.Errors;
 
-    using VideoDownloader.Model.Errors;
     using VideoDownloader.Model.ErrorHandlers;
 
     /// <summary>

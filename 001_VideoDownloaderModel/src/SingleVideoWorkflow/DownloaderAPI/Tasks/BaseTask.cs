@@ -6,7 +6,6 @@ using VideoDownloader.Model.Actions;
 using VideoDownloader.Model.CustomEventArgs;
 using VideoDownloader.Model.Errors;
 using VideoDownloader.Model.Utils;
-using VideoDownloader.Model.CustomEventArgs;
 using VideoDownloader.Model.Enums;
 using VideoDownloader.Model.Subtasks;
 using VideoDownloader.Model.TaskParameter;

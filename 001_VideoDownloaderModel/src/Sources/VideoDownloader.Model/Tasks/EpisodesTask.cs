@@ -10,7 +10,6 @@ using VideoDownloader.Model.Errors;
 using AlvaLin;
 using NLog;
 using VideoDownloader.Model.Conversion;
-using VideoDownloader.Model.CustomEventArgs;
 using VideoDownloader.Model.Enums;
 using VideoDownloader.Model.Extensions;
 using VideoDownloader.Model.Subtasks;

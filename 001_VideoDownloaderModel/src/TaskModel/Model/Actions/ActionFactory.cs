@@ -5,7 +5,6 @@ using AlvaLin;
 using System;
 using VideoDownloader.Model.ActionParameters;
 using VideoDownloader.Model.Enums;
-using VideoDownloader.Model.ErrorHandlers;
 using VideoDownloader.Model.Interfaces;
 using VideoDownloader.Model.TaskManagers;
 

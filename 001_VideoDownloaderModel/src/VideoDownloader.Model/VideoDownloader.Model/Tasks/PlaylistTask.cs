@@ -13,7 +13,6 @@ using VideoDownloader.Model.TaskManagers;
 using VideoDownloader.Model.TaskParameter;
 using VideoDownloader.Model;
 using VideoDownloader.Model.Actions;
-using VideoDownloader.Model.CustomEventArgs;
 using VideoDownloader.Model.Errors;
 
 namespace VideoDownloader.Model.Tasks

@@ -6,7 +6,6 @@ using VideoDownloader.Model.Enums;
 using VideoDownloader.Model.Subtasks;
 using VideoDownloader.Model.TaskParameter;
 using VideoDownloader.Model.Actions;
-using VideoDownloader.Model.CustomEventArgs;
 using VideoDownloader.Model.Errors;
 using NLog;
 using VideoDownloader.Model.Conversion;

@@ -11,11 +11,7 @@ using VideoDownloader.Model.Errors;
 using AlvaLin;
 using System.IO;
 using System.Threading;
-using VideoDownloader.Model.Actions;
-using VideoDownloader.Model.CustomEventArgs;
 using VideoDownloader.Model.Enums;
-using VideoDownloader.Model.Errors;
-using VideoDownloader.Model.ErrorHandlers;
 using VideoDownloader.Model.TaskManagers;
 using VideoDownloader.Model.TaskParameter;
 

@@ -1,3 +1,5 @@
+// Stand-in for the maker's profile manager (FMProfileManager.AudioProfile): what an audio encoder takes, from a
+// table of limits written for ffmpeg's encoders.
 using System.Collections.Generic;
 using System.Linq;
 

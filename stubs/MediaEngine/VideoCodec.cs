@@ -1,3 +1,5 @@
+// Stand-in for the maker's profile manager (FMProfileManager.VideoCodec): the limits of a video encoder, read from
+// the profiles data file.
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using FMMediaFormatsLib;
