@@ -52,7 +52,7 @@ namespace Tests
             Assert.True(Jobs.WaitFor(() => unpaid.State == State.Finished || unpaid.State == State.Error, 120), "state " + unpaid.State);
             Assert.Equal(State.Finished, unpaid.State);
             Assert.Equal("video,audio", Jobs.Streams(Path.Combine(_folder, "unpaid.mp4")));
-            Assert.InRange(Jobs.Duration(Path.Combine(_folder, "unpaid.mp4")), 7.5, 8.5);
+            Assert.InRange(Jobs.Duration(Path.Combine(_folder, "unpaid.mp4")), 4.5, 5.5);
         }
 
         [Fact]
@@ -61,11 +61,14 @@ namespace Tests
             var input = Path.Combine(_folder, "broken.mp4");
             File.WriteAllText(input, "not a video");
             var action = new ConvertAction(input, Path.Combine(_folder, "broken.avi"), ConversionType.AVI, new QualityInfo());
+            var errors = 0;
+            action.StateChanged += (sender, e) => { if (e.State == State.Error) errors++; };
 
             action.Start(null);
 
             Assert.True(Jobs.WaitFor(() => action.State == State.Error));
-            Assert.IsType<ConversionError>(action.Error);
+            Assert.Equal(ConversionError.CannotOpenFile, Assert.IsType<ConversionError>(action.Error).Error);
+            Assert.Equal(1, errors);
         }
 
         [Fact]

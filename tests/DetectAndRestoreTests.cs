@@ -3,8 +3,11 @@ using System.IO;
 using System.Linq;
 using AlvaLin;
 using AlvaLin.BusinessLogic.Advantage;
+using MyDownloader.Core;
 using Tests.Helpers;
 using VideoDownloader.Model;
+using VideoDownloader.Model.ActionParameters;
+using VideoDownloader.Model.Actions;
 using VideoDownloader.Model.Enums;
 using VideoDownloader.Model.Subtasks;
 using VideoDownloader.Model.TaskParameter;
@@ -19,6 +22,7 @@ namespace Tests
         {
             var info = Jobs.VideoInfo(_server.Add("alive.flv", LocalServer.RandomBytes(1234)), "Links", FormatType.FLV);
             info.AddVideoLinkInfo(new QualityInfo(_server.Url("dead.flv")));
+            info.AddVideoLinkInfo(new QualityInfo(_server.Url("alive.flv").Replace("http:", "https:")));
             var detector = new Detector();
 
             detector.Open(info, DetectMode.http);
@@ -70,6 +74,8 @@ namespace Tests
             Assert.True(Jobs.WaitFor(() => task.State == State.Finished));
             Assert.Equal(bytes, File.ReadAllBytes(output));
             Assert.Equal(200000, _server.BytesSent);
+            var audio = Path.Combine(_folder, "resume.m4a");
+            Assert.IsType<VideoDownloader.Model.Tasks.VideoTask>(Jobs.CreateTask(info, audio, TaskAction.DownloadAudio, parameters: new PersistentParameters(TaskAction.DownloadAudio, new[] { audio })));
         }
 
         [Fact]
@@ -93,6 +99,66 @@ namespace Tests
 
             Assert.True(Jobs.WaitFor(() => subtask.CurrentAction == TaskAction.Download && subtask.State == State.Finished, 20), subtask.CurrentAction + " " + subtask.State + " " + subtask.Error);
             Assert.Equal(bytes, File.ReadAllBytes(output));
+        }
+
+        [Fact]
+        public void A_restored_download_set_waiting_before_its_start_continues_when_the_queue_says()
+        {
+            var bytes = LocalServer.RandomBytes(300000);
+            var info = Jobs.VideoInfo(_server.Add("queued.mp4", bytes), "Queued", FormatType.MP4);
+            var output = Path.Combine(_folder, "queued.mp4");
+            File.WriteAllBytes(output, bytes.Take(100000).ToArray());
+            var parameters = new PersistentParameters(TaskAction.Download, new[] { output });
+            var selection = new VideoSelectionResult(info, new VideoDownloader.Model.Parsing.Link(info.VideoLink[0], TimeSpan.Zero), output, TaskAction.Download,
+                OutputType.FromActionAndQualityInfo(TaskAction.Download, info.VideoLink[0], VideoDownloader.Model.Conversion.ConversionType.Unknown), TimeSpan.Zero, parameters, false);
+            var subtask = SubtaskFactory.CreatePlaylistSubtask(new TaskInfo { AbstractInfo = info }, selection, output, info, PlaylistQuality.FullHDQuality, info.VideoLink[0], parameters);
+            subtask.QueueItemReadyToStart += (sender, e) => { subtask.Wait(); subtask.Continue(1); };
+
+            Assert.True(Jobs.WaitFor(() => subtask.CurrentAction == TaskAction.Download && subtask.State == State.Finished, 20), subtask.CurrentAction + " " + subtask.State);
+            Assert.Equal(bytes, File.ReadAllBytes(output));
+        }
+
+        [Fact]
+        public void RestoreAction_recovers_a_failed_detection_and_keeps_a_wait_a_stop_and_a_refusal()
+        {
+            var waited = Restore("waited");
+            waited.Wait();
+            waited.Continue(1);
+
+            var failed = Restore("failed", new FailingDetector());
+            failed.Start(null);
+
+            var stopped = Restore("stopped");
+            var stoppedDone = false;
+            stopped.QueueItemCompleted += (sender, e) => stoppedDone = true;
+            stopped.Start(null);
+            stopped.Stop();
+
+            DownloadManager.Instance.Add(new ResourceLocation { URL = _server.Url("other.mp4") }, Path.Combine(_folder, "refused.mp4"), false, 1);
+            var refused = Restore("refused");
+            var refusedDone = false;
+            refused.QueueItemCompleted += (sender, e) => refusedDone = true;
+            refused.Start(null);
+
+            Assert.True(Jobs.WaitFor(() => waited.State == State.Finished, 20), "waited " + waited.State);
+            Assert.True(Jobs.WaitFor(() => failed.State == State.Finished, 20), "failed " + failed.State);
+            Assert.True(Jobs.WaitFor(() => stoppedDone && refusedDone, 20));
+            Assert.Equal(State.Stopped, stopped.State);
+            Assert.Equal(State.Error, refused.State);
+        }
+
+        private RestoreAction Restore(string name, IDetector detector = null)
+        {
+            var info = Jobs.VideoInfo(_server.Add(name + ".mp4", LocalServer.RandomBytes(1000)), name, FormatType.MP4);
+            var parameters = new RestoreActionParameters(info, info.VideoLink[0], Path.Combine(_folder, name + ".mp4"), info);
+            return detector == null ? new RestoreAction(parameters) : new RestoreAction(parameters, detector);
+        }
+
+        private class FailingDetector : IDetector
+        {
+            public bool Open(SingleVideoInfo info, DetectMode level) { return false; }
+            public bool isCompleted { get { return true; } }
+            public uint Error { get { return 1; } }
         }
 
         [Fact]

@@ -1,9 +1,12 @@
 using System;
 using System.IO;
+using System.Threading;
 using AlvaLin;
 using AlvaLin.BusinessLogic.Advantage;
 using Tests.Helpers;
 using VideoDownloader.Model;
+using VideoDownloader.Model.Actions;
+using VideoDownloader.Model.TaskParameter;
 using VideoDownloader.Model.Enums;
 using VideoDownloader.Model.Errors;
 using VideoDownloader.Model.Tasks;
@@ -25,6 +28,45 @@ namespace Tests
             Assert.True(Jobs.WaitFor(() => task.State == State.Finished || task.State == State.Error, 120), "state " + task.State);
             Assert.Equal(State.Finished, task.State);
             Assert.Equal("audio", Jobs.Streams(output));
+        }
+
+        [Fact]
+        public void An_extraction_restored_at_its_extract_step_reports_its_end()
+        {
+            var temp = Path.Combine(_folder, "restored.mp4");
+            File.WriteAllBytes(temp, Jobs.SampleVideo());
+            var info = Jobs.VideoInfo(_server.Url("restored.mp4"), "Restored", FormatType.MP4);
+            var output = Path.Combine(_folder, "restored.m4a");
+            var task = Jobs.CreateTask(info, output, TaskAction.Extract, parameters: new PersistentParameters(TaskAction.Extract, new[] { temp }));
+
+            task.Start(null);
+
+            Assert.True(Jobs.WaitFor(() => task.State == State.Finished, 60), "state " + task.State);
+            Assert.Equal("audio", Jobs.Streams(output));
+        }
+
+        [Fact]
+        public void A_stop_during_extraction_or_mixing_is_not_overridden_when_ffmpeg_ends()
+        {
+            var input = Path.Combine(_folder, "stopped.mp4");
+            File.WriteAllBytes(input, Jobs.SampleVideo());
+            var extract = new OfflineExtractAction(input, Path.Combine(_folder, "stopped.m4a"), CodecID.AACLC, new VideoDownloader.Model.ErrorHandlers.OfflineExtractErrorHandler());
+            extract.Start(null);
+            extract.Stop();
+
+            var video = Path.Combine(_folder, "video.mp4");
+            var audio = Path.Combine(_folder, "audio.m4a");
+            File.WriteAllBytes(video, Jobs.SampleVideo("mp4", "-an"));
+            File.WriteAllBytes(audio, Jobs.SampleVideo("m4a", "-vn"));
+            var mix = new VideoAudioMixAction(video, audio, Path.Combine(_folder, "mix.mp4"), new FfmpegHelper());
+            mix.Start(null);
+            mix.Stop();
+
+            Assert.True(Jobs.WaitFor(() => File.Exists(Path.Combine(_folder, "stopped.m4a")) && !File.Exists(video)));
+            Thread.Sleep(1000);
+            Assert.Equal(State.Stopped, extract.State);
+            Assert.True(File.Exists(input));
+            Assert.Equal(State.Stopped, mix.State);
         }
 
         [Fact]

@@ -47,6 +47,23 @@ namespace Tests
             var sorted = QualitiesSorter.SortByResolutionAndFormat(links);
 
             Assert.Equal(new[] { links[2], links[3], links[0], links[1] }, sorted);
+
+            var small = new[] { Link(144, FormatType.MP4), Link(180, FormatType.FLV) };
+            Assert.Equal(new[] { small[1], small[0] }, QualitiesSorter.SortByResolutionAndFormat(small));
+            var movie = new[] { Link(144, FormatType.MP4, 339), Link(180, FormatType.FLV, 425) };
+            Assert.Equal(new[] { movie[1], movie[0] }, QualitiesSorter.SortByResolutionAndFormat(movie));
+        }
+
+        [Fact]
+        public void A_link_without_audio_or_video_info_is_sized_and_sorted()
+        {
+            var video = new QualityInfo("http://127.0.0.1/v.mp4") { m_audio = null };
+            video.m_video.Width = 320;
+            video.m_video.Height = 240;
+            var audioOnly = new Link(new QualityInfo("http://127.0.0.1/a.m4a") { m_video = null }, TimeSpan.FromSeconds(60));
+            var videoOnly = new Link(video, TimeSpan.FromSeconds(60));
+
+            Assert.Equal(new[] { audioOnly, videoOnly }, new[] { videoOnly, audioOnly }.OrderBy(link => link).ToArray());
         }
 
         [Fact]
@@ -70,6 +87,9 @@ namespace Tests
                     new BinaryFormatter().Serialize(stream, new List<Uri> { new Uri("http://127.0.0.1/") });
                 var refused = Assert.Throws<TargetInvocationException>(() => load.Invoke(null, null));
                 Assert.IsType<SerializationException>(refused.InnerException);
+
+                using (File.Open(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+                    Assert.False(CoreSettings.Instance.Save());
             }
             finally
             {
@@ -117,10 +137,10 @@ namespace Tests
             Assert.True(Jobs.WaitFor(() => iTunesProcessor.Library.Contains(output)));
         }
 
-        private static Link Link(int height, int formatType)
+        private static Link Link(int height, int formatType, int width = 0)
         {
             var quality = new QualityInfo("http://127.0.0.1/" + height + "." + formatType) { m_formatType = formatType, m_size = height * 1000 };
-            quality.m_video.Width = height * 16 / 9;
+            quality.m_video.Width = width > 0 ? width : height * 16 / 9;
             quality.m_video.Height = height;
             return new Link(quality, TimeSpan.Zero);
         }

@@ -36,6 +36,7 @@ namespace Tests
             Assert.Equal(7, regedit.GetValue("missing", 7));
             regedit.Close();
             Assert.True(Regedit.RemoveCurrentUserSubkeyTree(path));
+            Assert.Equal(2.5, new Regedit(path, Microsoft.Win32.RegistryHive.LocalMachine).GetValue("double", 2.5));
         }
 
         [Fact]
@@ -76,6 +77,15 @@ namespace Tests
             string text = null;
             Assert.True(HexOperations.fromUTF8toString("a%20b+c", ref text));
             Assert.Equal("a b c", text);
+            Assert.True(HexOperations.fromUTF8toString("1%2B1", ref text));
+            Assert.Equal("1+1", text);
+
+            Assert.Equal(5 * 1024 * 1024, Misc.TotalBytes("size: 5 Mb"));
+            Assert.Equal("h\u00e9llo", Misc.ReEncode(Encoding.UTF8, Encoding.Unicode, "h\u00e9llo"));
+            string key = "unset";
+            Assert.False(Misc.parseVideoKey("http://127.0.0.1/watch", "v=", 3, ref key));
+            Assert.True(Misc.parseVideoKey("http://127.0.0.1/watch?v=abc", "v=", 3, ref key));
+            Assert.Equal("abc", key);
         }
 
         [Fact]
@@ -96,6 +106,11 @@ namespace Tests
                 Assert.True(Misc.getByteSequenceFromHttp(binUrl, 10, 20, ref bytes));
                 Assert.Equal(new ArraySegment<byte>(LocalServer.RandomBytes(1000), 10, 10), bytes);
                 Assert.False(Misc.getFileLengthFromHttp(server.Url("missing"), ref length));
+
+                var file = System.IO.Path.Combine(LocalServer.TempFolder(), "file.bin");
+                System.IO.File.WriteAllBytes(file, LocalServer.RandomBytes(1000));
+                Assert.True(Misc.getByteSequenceFromFile(file, 990, 1000, ref bytes));
+                Assert.Equal(new ArraySegment<byte>(LocalServer.RandomBytes(1000), 990, 10), bytes);
             }
         }
 
@@ -108,6 +123,9 @@ namespace Tests
             Assert.Equal(ErrorMessageCategory.WrongProxy, handler.ParseError(131).GetMessageCategory());
             Assert.Equal(ErrorMessageCategory.Unknown, handler.ParseError(1).GetMessageCategory());
             Assert.Equal(ErrorMessageCategory.ConversionFailed, new VideoDownloader.Model.ErrorHandlers.ConverterErrorHandler().ParseError(VideoDownloader.Model.Errors.ConversionError.ConversionFailed).GetMessageCategory());
+            Assert.Equal(ErrorMessageCategory.OutputPathIssue, new VideoDownloader.Model.ErrorHandlers.OfflineExtractErrorHandler().ParseError(VideoDownloader.Model.Errors.OfflineExtractActionError.OutputPathIsNotCorrect).GetMessageCategory());
+            Assert.False(new VideoDownloader.Model.Errors.ConversionError() == null);
+            Assert.True(new VideoDownloader.Model.Errors.DownloadError(1) != null);
             Assert.Equal(VideoDownloader.Common.DravotoCommon.MsgTitleNoVideo, VideoDownloader.Model.Parsing.ParsingErrorHandler.GetMessage(ParsingResult.NoLinks));
             Assert.NotNull(AlvaLin.SiteID.YouTube.GetSiteThumbnail());
             Assert.NotNull(new VideoDownloader.Model.Parsing.ThumbnailTools().FitImage(null));

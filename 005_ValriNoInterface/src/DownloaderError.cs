@@ -32,7 +32,7 @@ namespace AlvaLin
         /// <summary>
         /// The ffmpeg demux error
         /// </summary>
-        public const uint TrackDownloadParsingError = 0x00000015;
+        public const uint TrackDownloadParsingError = 0x00000014;
 
         /// <summary>
         /// The unknown error

@@ -12,8 +12,8 @@ namespace ValriNo
             }
             try
             {
-                str = Uri.UnescapeDataString(hexCode);
-                str = str.Replace('+', ' ');
+                str = hexCode.Replace('+', ' ');
+                str = Uri.UnescapeDataString(str);
             }
             catch
             {

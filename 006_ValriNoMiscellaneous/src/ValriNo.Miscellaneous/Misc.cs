@@ -343,7 +343,7 @@ namespace ValriNo
                         if (videoURL.Substring(i, startExpr.Length).Equals(startExpr))
                         {
                             key = videoURL.Substring(i + startExpr.Length, keyLength);
-                            break;
+                            return true;
                         }
                     }
                 }
@@ -352,7 +352,7 @@ namespace ValriNo
             {
                 return false;
             }
-            return true;
+            return false;
         }
         public static bool parseVideoKey(string videoURL, string startExpr, string finalExpr, ref string key)
         {
@@ -372,7 +372,7 @@ namespace ValriNo
                             {
                                 for (int j = i + startExpr.Length; j < videoURL.Length; ++j)
                                 {
-                                    if (j + finalExpr.Length < videoURL.Length)
+                                    if (j + finalExpr.Length <= videoURL.Length)
                                     {
                                         if (videoURL.Substring(j, finalExpr.Length).Equals(finalExpr))
                                         {
@@ -424,7 +424,7 @@ namespace ValriNo
                 byteSeq = null;
                 FileStream inStream = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read);
                 long finalFilePos = inStream.Length;
-                if (startPos >= finalFilePos || finalPos >= finalFilePos)
+                if (startPos >= finalFilePos || finalPos > finalFilePos)
                 {
                     inStream.Close();
                     return false;
@@ -584,7 +584,7 @@ namespace ValriNo
         public static double TotalBytes(string p)
         {
             double totalBytes = 0;
-            System.Text.RegularExpressions.Match totalBytesMatch = System.Text.RegularExpressions.Regex.Match(p, "(\\d+,{0,1}\\d+)*");
+            System.Text.RegularExpressions.Match totalBytesMatch = System.Text.RegularExpressions.Regex.Match(p, "(\\d+(,\\d+){0,1})");
             if (totalBytesMatch.Success)
             {
                 totalBytes = Double.Parse(totalBytesMatch.Groups[1].ToString());
@@ -603,7 +603,7 @@ namespace ValriNo
         // Char Encoding
         public static string ReEncode(System.Text.Encoding fromEncoding, System.Text.Encoding toEncoding, string text)
         {
-            return fromEncoding.GetString(System.Text.Encoding.Convert(fromEncoding, toEncoding, fromEncoding.GetBytes(text)));
+            return toEncoding.GetString(System.Text.Encoding.Convert(fromEncoding, toEncoding, fromEncoding.GetBytes(text)));
         }
     }
 }

@@ -18,6 +18,8 @@ namespace VideoDownloader.Model.Subtasks
 
 		private State _state = State.Initialized;
 
+		private IError _initError;
+
 		private readonly AlvaLin.SingleVideoInfo _videoInfo;
 
 		private readonly AlvaLin.QualityInfo _qualityInfo;
@@ -53,7 +55,9 @@ namespace VideoDownloader.Model.Subtasks
 			}
 			catch (Exception)
 			{
-				OnStateChanged(State.Error, new DownloadError(39));
+				_state = State.Error;
+				_initError = new DownloadError(39);
+				OnStateChanged(_state, _initError);
 			}
 		}
 
@@ -81,22 +85,22 @@ namespace VideoDownloader.Model.Subtasks
 
 		public void Pause()
 		{
-			_action.Pause();
+			_action?.Pause();
 		}
 
 		public void Resume()
 		{
-			_action.Resume();
+			_action?.Resume();
 		}
 
 		public void Wait()
 		{
-			_action.Wait();
+			_action?.Wait();
 		}
 
 		public int Continue(int count)
 		{
-			return _action.Continue(count);
+			return _action?.Continue(count) ?? 0;
 		}
 
 		public void Start(object parameters)
@@ -119,7 +123,7 @@ namespace VideoDownloader.Model.Subtasks
 		{
 			get
 			{
-				return _action.TempPathes;
+				return _action?.TempPathes ?? new List<string>();
 			}
 		}
 
@@ -130,6 +134,9 @@ namespace VideoDownloader.Model.Subtasks
 				return;
 			}
 			Stop();
+			_action.ProgressChanged -= DownloadActionProgressChanged;
+			_action.StateChanged -= ActionStateChanged;
+			_action.Completed -= ActionCompleted;
 			InitAction();
 			Start(null);
 		}
@@ -187,7 +194,7 @@ namespace VideoDownloader.Model.Subtasks
 		{
 			get
 			{
-				return _action.EstimatedTime;
+				return _action?.EstimatedTime ?? TimeSpan.Zero;
 			}
 		}
 
@@ -195,7 +202,7 @@ namespace VideoDownloader.Model.Subtasks
 		{
 			get
 			{
-				return _action.Error;
+				return _action == null ? _initError : _action.Error;
 			}
 		}
 
@@ -211,7 +218,7 @@ namespace VideoDownloader.Model.Subtasks
 		{
 			get
 			{
-				return _action.Processed;
+				return _action?.Processed ?? 0;
 			}
 		}
 
@@ -219,7 +226,7 @@ namespace VideoDownloader.Model.Subtasks
 		{
 			get
 			{
-				return _action.Speed;
+				return _action?.Speed ?? 0;
 			}
 		}
 
@@ -227,7 +234,10 @@ namespace VideoDownloader.Model.Subtasks
 		{
 			set
 			{
-				_action.SpeedLimit = value;
+				if (_action != null)
+				{
+					_action.SpeedLimit = value;
+				}
 			}
 		}
 

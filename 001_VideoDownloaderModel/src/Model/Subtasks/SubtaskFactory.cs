@@ -159,6 +159,7 @@ namespace VideoDownloader.Model.Subtasks
 	        switch (action)
 	        {
 	            case TaskAction.Download:
+	            case TaskAction.DownloadAudio:
 	                return builder.BuildDownloadOnly();
 	            case TaskAction.Extract:
 	                return builder.WithNumberOfVideoInList(numberOfVideoInList)

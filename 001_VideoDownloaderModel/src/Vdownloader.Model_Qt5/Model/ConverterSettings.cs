@@ -138,8 +138,9 @@ namespace VideoDownloader.Model.Conversion
                 {
                     profilesXML = (ProfilesXML)serializer.Deserialize(fileStream);
                 }
-                catch (Exception)
+                catch (Exception exc)
                 {
+                    Logger.WarnException("Profiles deserialization failed", exc);
                     profilesXML = new ProfilesXML();
                 }
             }

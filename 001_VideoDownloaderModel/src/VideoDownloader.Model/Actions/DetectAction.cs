@@ -96,16 +96,18 @@ namespace VideoDownloader.Model.Actions
 
         public void Wait()
         {
-            State = State.Waiting;
+            if (_state != State.Initialized)
+                State = State.Waiting;
         }
 
         public int Continue(int count)
         {
             if (count < 0 || (_state != State.Initialized && _state != State.Waiting))
                 return 0;
-            if (_state == State.Initialized)
-                ThreadPool.QueueUserWorkItem(_ => Detect());
+            var initialized = _state == State.Initialized;
             State = State.Working;
+            if (initialized)
+                ThreadPool.QueueUserWorkItem(_ => Detect());
             return 1;
         }
 

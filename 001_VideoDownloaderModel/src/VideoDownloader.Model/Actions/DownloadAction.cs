@@ -155,6 +155,8 @@ namespace VideoDownloader.Model.Actions
 
         public void Wait()
         {
+            if (_state == State.Initialized)
+                return;
             var working = _state == State.Working;
             SetState(State.Waiting);
             if (working)

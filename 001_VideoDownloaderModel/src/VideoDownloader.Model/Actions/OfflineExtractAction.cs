@@ -76,6 +76,8 @@ namespace VideoDownloader.Model.Actions
 
         public void Restart()
         {
+            if (_state == State.Working)
+                return;
             _state = State.Initialized;
             Start(null);
         }
@@ -107,6 +109,8 @@ namespace VideoDownloader.Model.Actions
                     : OfflineExtractActionError.OutputPathIsNotCorrect));
                 return;
             }
+            if (_state == State.Stopped)
+                return;
             File.Delete(_inputFilename);
             _progress = 100;
             var progressHandler = ProgressChanged;

@@ -39,6 +39,8 @@ namespace VideoDownloader.Model.Actions
 
         private IDetector _detector;
 
+        private bool _isRestored;
+
         public RestoreAction(ActionParameters.RestoreActionParameters parameters)
         {
             _qualityInfo = parameters.QualityInfo;
@@ -193,6 +195,7 @@ namespace VideoDownloader.Model.Actions
             if (restoredDownloader != null)
             {
                 _downloader = restoredDownloader;
+                _isRestored = true;
             }
             else
             {
@@ -208,7 +211,7 @@ namespace VideoDownloader.Model.Actions
                 Thread.Sleep(100);
             }
             HandlePersistentDownloadDetectResult();
-            if (State != State.Error)
+            if (State != State.Error && State != State.Stopped)
             {
                 State = State.Finished;
                 ResultParameters result = new ResultParameters()
@@ -224,13 +227,15 @@ namespace VideoDownloader.Model.Actions
 
         private void HandlePersistentDownloadDetectResult()
         {
-            if (_detector == null || _detector.Error != 0)
+            if (_detector == null || _detector.Error != 0 || _downloader == null)
             {
-                ReinitializePersistentDownload();
+                if (_isRestored || _downloader == null)
+                    ReinitializePersistentDownload();
                 return;
             }
 
-            MyDownloader.Core.DownloadManager.Instance.Add(_downloader, false);
+            if (_isRestored)
+                MyDownloader.Core.DownloadManager.Instance.Add(_downloader, false);
         }
 
         private void ReinitializePersistentDownload()
@@ -257,7 +262,8 @@ namespace VideoDownloader.Model.Actions
 
         public void Wait()
         {
-            State = State.Waiting;
+            if (State != State.Initialized)
+                State = State.Waiting;
         }
 
         public int Continue(int count)
@@ -270,11 +276,12 @@ namespace VideoDownloader.Model.Actions
             {
                 return 0;
             }
-            if (State == State.Initialized)
+            var initialized = State == State.Initialized;
+            State = State.Working;
+            if (initialized)
             {
                 ThreadPool.QueueUserWorkItem(_ => DetectQualityInfo());
             }
-            State = State.Working;
             return 1;
         }
         #endregion

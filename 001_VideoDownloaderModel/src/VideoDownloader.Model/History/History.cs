@@ -69,7 +69,16 @@ namespace VideoDownloader.Model.History
 
             foreach (XmlElement itemElement in element.ChildNodes)
             {
-                var item = new HistoryItem(itemElement);
+                HistoryItem item;
+                try
+                {
+                    item = new HistoryItem(itemElement);
+                }
+                catch (Exception ex)
+                {
+                    Logger.WarnException("Cannot load history item", ex);
+                    continue;
+                }
                 _downloads.Add(item);
                 OnAppend(item);
             }
@@ -188,7 +197,7 @@ namespace VideoDownloader.Model.History
             foreach (string word in words)
             {
                 string wordForPattern = Regex.Replace(word, _escapeCharsReplacePattern, (match => @"\" + match.Groups[0].Value));
-                patterns.Add(string.Format(@"(?<fw>^{0}\s+)|(?<fw>\s+{0}\s+)|(?<bw>^{0}\S+)|(?<bw>\s+{0}\S+)|(?<iw>\S+{0}\S*)", wordForPattern));
+                patterns.Add(string.Format(@"(?<fw>^{0}(\s+|$))|(?<fw>\s+{0}(\s+|$))|(?<bw>^{0}\S+)|(?<bw>\s+{0}\S+)|(?<iw>\S+{0}\S*)", wordForPattern));
             }
             return patterns;
         }
@@ -206,6 +215,7 @@ namespace VideoDownloader.Model.History
                 args.Result = Search(pattern, (arg) => { 
                     return ((BackgroundWorker)arg).CancellationPending;
                  }, sender);
+                args.Cancel = ((BackgroundWorker)sender).CancellationPending;
             }
             catch(Exception ex)
             {
@@ -223,13 +233,14 @@ namespace VideoDownloader.Model.History
             {
                 return items;
             }
-            foreach (var item in _downloads)
+            List<HistoryItem> downloads;
+            lock (_downloads) downloads = _downloads.ToList();
+            foreach (var item in downloads)
             {
                 if (abortProc != null && abortProc(abortProcArgument))
                 {
                     return null;
                 }
-                //No synchronizing access to _downloads!
                 int fullwordInTitleCount = 0;
                 int backwordInTitleCount = 0;
                 int inwordInTitleCount = 0;
@@ -396,7 +407,7 @@ namespace VideoDownloader.Model.History
                 index = _downloads.IndexOf(equationElement);
             }
 
-            _downloads.Insert(index, previewItem);
+            lock (_downloads) _downloads.Insert(index, previewItem);
             if (_bindingPath != null)
             {
                 SaveToFile(_bindingPath);
@@ -408,7 +419,7 @@ namespace VideoDownloader.Model.History
         public void Remove(HistoryItem historyItem)
         {
             historyItem.Remove();
-            _downloads.Remove(historyItem);
+            lock (_downloads) _downloads.Remove(historyItem);
 
             if (_bindingPath != null)
             {
@@ -424,7 +435,7 @@ namespace VideoDownloader.Model.History
             {
                 item.Remove();
             }
-            _downloads.Clear();
+            lock (_downloads) _downloads.Clear();
 
             if(Binded)
             {

@@ -194,7 +194,7 @@ namespace VideoDownloader.Model.History
 
         private BitmapSource LoadImage(string thumbPath)
         {
-            BitmapFrame image = new JpegBitmapDecoder(new Uri(thumbPath, UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default).Frames[0];
+            BitmapFrame image = new JpegBitmapDecoder(new Uri(thumbPath, UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.OnLoad).Frames[0];
             image.Freeze();    
             return image;                     
         }

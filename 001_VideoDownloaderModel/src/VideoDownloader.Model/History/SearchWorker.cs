@@ -13,7 +13,7 @@ namespace VideoDownloader.Model.History
         {
             if (!args.Cancelled)
             {
-                _result = args.Result as List<HistoryItem>;
+                _result = args.Error == null ? args.Result as List<HistoryItem> : null;
                 if (_completedHandler != null)
                 {
                     _completedHandler(this);

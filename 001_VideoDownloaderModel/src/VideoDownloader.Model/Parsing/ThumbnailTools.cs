@@ -50,7 +50,7 @@ namespace VideoDownloader.Model.Parsing
                 Stream stream = response.GetResponseStream();
                 if (stream != null)
                 {
-                    image = new Bitmap(stream);
+                    using (var loaded = new Bitmap(stream)) image = new Bitmap(loaded);
                 }
                 return image;
             }

@@ -48,7 +48,7 @@ namespace VideoDownloader.Model.TaskManagers
 
         public int WorkingTasksCount
         {
-            get { return Tasks.Count(task => _settings.IsTaskWorking(task)); }
+            get { return Count(task => _settings.IsTaskWorking(task)); }
         }
 
         private readonly IHierarchicalQueueN _parent;
@@ -153,6 +153,8 @@ namespace VideoDownloader.Model.TaskManagers
         {
             lock (_lock)
             {
+                foreach (T task in Tasks)
+                    UnsubscribeFromQueueItem(task);
                 Tasks.Clear();
             }
         }
@@ -161,6 +163,8 @@ namespace VideoDownloader.Model.TaskManagers
         {
             lock (_lock)
             {
+                foreach (T task in Tasks)
+                    UnsubscribeFromQueueItem(task);
                 Tasks.CollectionChanged -= QueueChanged;
                 Tasks = new System.Collections.ObjectModel.ObservableCollection<T>();
                 Tasks.CollectionChanged += QueueChanged;
@@ -177,6 +181,8 @@ namespace VideoDownloader.Model.TaskManagers
 
         public void Insert(int index, T item)
         {
+            SubscribeToQueueItem(item);
+
             lock (_lock)
             {
                 Tasks.Insert(index, item);
@@ -271,10 +277,13 @@ namespace VideoDownloader.Model.TaskManagers
 
         public void Wait()
         {
-            IEnumerable<T> workingTasks = GetQueuedTasks().Where(task => _settings.IsTaskWorking(task));
-            foreach (T task in workingTasks)
+            lock (_lock)
             {
-                task.Wait();
+                IEnumerable<T> workingTasks = GetQueuedTasks().Where(task => _settings.IsTaskWorking(task));
+                foreach (T task in workingTasks)
+                {
+                    task.Wait();
+                }
             }
         }
 

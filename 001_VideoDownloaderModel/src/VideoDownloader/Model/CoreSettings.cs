@@ -85,6 +85,7 @@ namespace VideoDownloader.Model {
             catch (IOException exc)
             {
                 Logger.ErrorException("Account serialization failed", exc);
+                throw;
             }
         }
 

@@ -71,8 +71,8 @@ namespace VideoDownloader.Model.Parsing {
         }
 
         public int CompareTo(Link link) {
-            var area = _downloadInfo.m_video.Height * _downloadInfo.m_video.Width;
-            var linkArea = link.DownloadInfo.m_video.Height * link.DownloadInfo.m_video.Width;
+            var area = _downloadInfo.m_video?.Height * _downloadInfo.m_video?.Width ?? 0;
+            var linkArea = link.DownloadInfo.m_video?.Height * link.DownloadInfo.m_video?.Width ?? 0;
 
             if (area == linkArea)
                 return Size.CompareTo(link.Size);
@@ -108,7 +108,7 @@ namespace VideoDownloader.Model.Parsing {
 
             if (Size == 0) {
                 var estimator = new OutputSizeEstimator(null);
-                Size = estimator.VideoSize(_downloadInfo.m_video.Bitrate, _downloadInfo.m_audio.Bitrate,
+                Size = estimator.VideoSize(_downloadInfo.m_video?.Bitrate ?? 0, _downloadInfo.m_audio?.Bitrate ?? 0,
                                            new[] {_duration.TotalSeconds});
             }
         }

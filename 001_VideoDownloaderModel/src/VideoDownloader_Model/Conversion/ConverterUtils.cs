@@ -192,9 +192,9 @@ namespace VideoDownloader.Model.Conversion
             {
                 result = preset.Audio.SampleSize.Value;
             }
-            else if (inputAudioCodec != null && this.SampleFormatToInt(inputAudioCodec.SampleFormat) <= 0)
+            else if (inputAudioCodec != null && this.SampleFormatToInt(inputAudioCodec.SampleFormat) > 0)
             {
-                result = 16;
+                result = this.SampleFormatToInt(inputAudioCodec.SampleFormat);
             }
 
             List<int> sampleSizesPosible = AudioProfileManager.GetBitsPerSample().Select(sampleSize => (int)sampleSize).ToList();

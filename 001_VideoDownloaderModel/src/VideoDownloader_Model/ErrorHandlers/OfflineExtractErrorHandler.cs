@@ -23,9 +23,7 @@ namespace VideoDownloader.Model.ErrorHandlers
             OfflineExtractActionError result;
             if ((error & 0x00000010) != 0)
             {
-                result = error == OfflineExtractActionError.OutputPathIsNotCorrect
-                             ? OfflineExtractActionError.MediaSourceOpenFailed
-                             : OfflineExtractActionError.ExtractionFailed;
+                result = error;
             }
             else
             {

@@ -301,7 +301,7 @@ namespace VideoDownloader.Model
 			{
 				if (args.Cancelled == false)
 				{
-					_result = args.Result as List<Download>;
+					_result = args.Error == null ? args.Result as List<Download> : null;
 					if (_completedHandler != null)
 					{
 						_completedHandler(this);
@@ -385,7 +385,15 @@ namespace VideoDownloader.Model
 			Download download;
 			foreach (XmlElement child in element.ChildNodes)
 			{
-				download = new Download(child);
+				try
+				{
+					download = new Download(child);
+				}
+				catch (Exception e)
+				{
+					Logger.WarnException("Cannot load history item", e);
+					continue;
+				}
 				_downloads.Add(download);
 				OnAppend(download);
 			}
@@ -560,7 +568,7 @@ namespace VideoDownloader.Model
 		{
 			Download download = new Download(url, title, outputPath, time, thumbnail, siteId, duration, size,
 				isAdult);
-			int index = 0;
+			int index = _downloads.Count;
 			Download first = _downloads
 				.Where(down => down.Time <= download.Time)
 				.FirstOrDefault();
@@ -568,7 +576,7 @@ namespace VideoDownloader.Model
 			{
 				index = _downloads.IndexOf(first);
 			}
-			_downloads.Insert(index, download);
+			lock (_downloads) _downloads.Insert(index, download);
 			if (_bindingPath != null)
 			{
 				SaveToFile(_bindingPath);
@@ -579,7 +587,7 @@ namespace VideoDownloader.Model
 		public void Remove(Download download)
 		{
 			download.Remove();
-			_downloads.Remove(download);
+			lock (_downloads) _downloads.Remove(download);
 			if (_bindingPath != null)
 			{
 				SaveToFile(_bindingPath);
@@ -593,7 +601,7 @@ namespace VideoDownloader.Model
 			{
 				download.Remove();
 			}
-			_downloads.Clear();
+			lock (_downloads) _downloads.Clear();
 			if (Binded)
 			{
 				SaveToFile(_bindingPath);
@@ -633,6 +641,7 @@ namespace VideoDownloader.Model
 			try
 			{
 				args.Result = Search(pattern, arg => ((BackgroundWorker) arg).CancellationPending, sender);
+				args.Cancel = ((BackgroundWorker) sender).CancellationPending;
 			}
 			catch (Exception e)
 			{
@@ -669,7 +678,7 @@ namespace VideoDownloader.Model
 			{
 				prepared = Regex.Replace(word, _escapeCharsReplacePattern, _escapeCharsReplaceProc);
 				res.Add(String.Format(
-					@"(?<fw>^{0}\s+)|(?<fw>\s+{0}\s+)|(?<bw>^{0}\S+)|(?<bw>\s+{0}\S+)|(?<iw>\S+{0}\S*)",
+					@"(?<fw>^{0}(\s+|$))|(?<fw>\s+{0}(\s+|$))|(?<bw>^{0}\S+)|(?<bw>\s+{0}\S+)|(?<iw>\S+{0}\S*)",
 					prepared));
 			}
 			return res;
@@ -693,7 +702,9 @@ namespace VideoDownloader.Model
 			Match match;
 			int resultMatchCount;
 
-			foreach (Download download in _downloads)
+			List<Download> downloads;
+			lock (_downloads) downloads = _downloads.ToList();
+			foreach (Download download in downloads)
 			{
 				if ((abortProc != null) && (abortProc(abortProcArgument)))
 				{

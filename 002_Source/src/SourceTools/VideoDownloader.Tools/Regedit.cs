@@ -155,6 +155,7 @@ namespace VideoDownloader.Tools
                 }
                 catch (Exception )
                 {
+                    throw;
                 }
             }
             else
@@ -237,7 +238,7 @@ namespace VideoDownloader.Tools
                 }
                 else
                 {
-                    return double.NaN;
+                    return defaultValue;
                 }
 
             }

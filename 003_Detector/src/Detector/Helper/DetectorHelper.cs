@@ -19,7 +19,7 @@ namespace ValriNo
 
         public static void AssingProtocol(ref Protocol protocol, string p)
         {
-            Match m = Regex.Match(p, @"^http://");
+            Match m = Regex.Match(p, @"^https?://");
             if (m.Success)
             {
                 protocol = AlvaLin.Protocol.HTTP;
@@ -137,7 +137,7 @@ namespace ValriNo
                         {
                             totalBytesRead += bytesRead;
                         }
-                        destinationStream.Write(data, 0, data.Length);
+                        destinationStream.Write(data, 0, totalBytesRead);
                     }
                 }
             }

@@ -98,7 +98,7 @@ namespace ValriNo
 
             Dictionary<QualityID, FormatCodecAudioAdapter> VKontakte = new Dictionary<QualityID, FormatCodecAudioAdapter>
             {
-                { QualityID.VKontakte_240_64k_MP3, InitFormatCodecAudio(CodecID.AACLC, 64, 44100, 2 ) },
+                { QualityID.VKontakte_240_64k_MP3, InitFormatCodecAudio(CodecID.AACLC, 64000, 44100, 2 ) },
             };
 
             Audio.Add(SiteID.VKontakte, VKontakte);

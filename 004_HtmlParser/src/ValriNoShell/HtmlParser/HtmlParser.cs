@@ -104,6 +104,12 @@ namespace ValriNo
                 m_error = 67;
             }
 
+            if (m_worker.CancellationPending)
+            {
+                e.Cancel = true;
+                return;
+            }
+
             if (m_error == 0)
             {
                 ProcessSite(url);
@@ -146,7 +152,7 @@ namespace ValriNo
             }
             finally
             {
-                if (m_site.Code != 0)
+                if (m_site != null && m_site.Code != 0)
                 {
                     m_error = m_site.Code;
                 }

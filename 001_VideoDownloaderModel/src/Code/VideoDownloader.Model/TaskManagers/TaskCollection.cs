@@ -129,16 +129,16 @@ namespace VideoDownloader.Model.TaskManagers
 		public void RemoveAll()
 		{
 			_logger.Info("Stopping active tasks");
-			try
+			foreach (var task in _tasks)
 			{
-				foreach (var task in _tasks)
+				try
 				{
 					task.Stop();
 				}
-			}
-			catch (Exception ex)
-			{
-				_logger.WarnException("Cannot stop all tasks", ex);
+				catch (Exception ex)
+				{
+					_logger.WarnException("Cannot stop all tasks", ex);
+				}
 			}
 			_logger.Info("All tasks stopped");
 			System.Diagnostics.Trace.WriteLine("Done.");

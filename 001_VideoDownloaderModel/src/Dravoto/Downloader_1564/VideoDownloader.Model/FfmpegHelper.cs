@@ -61,7 +61,7 @@ namespace VideoDownloader.Model
                     UseShellExecute = false
                 };
 
-            var process = Process.Start(info);
+            using var process = Process.Start(info);
             var errorReading = Task.Factory.StartNew(() => process.StandardError.ReadToEnd());
             var output = process.StandardOutput.ReadToEnd();
             process.WaitForExit();

@@ -30,7 +30,7 @@ namespace VideoDownloader.Model.Parsing
                 Stream stream = response.GetResponseStream();
                 if (stream != null)
                 {
-                    bitmap = new Bitmap(stream);
+                    using (var image = new Bitmap(stream)) bitmap = new Bitmap(image);
                 }
                 return bitmap;
             }

@@ -114,9 +114,8 @@ namespace VideoDownloader.Model.Tasks
                     subtask.ActionChanged += SubtaskActionChanged;
                     subtask.StateChanged += SubtaskStateChanged;
                     subtask.Completed += SubtaskCompleted;
+                    _subtasks.Add(subtask);
                 }
-
-                _subtasks.Add(subtask);
             }
         }
 
@@ -124,13 +123,14 @@ namespace VideoDownloader.Model.Tasks
         {
             if (_subtasks.All(subtask => subtask.State == State.Finished))
             {
+                _taskUpdateTimer.Stop();
                 _state = State.Finished;
                 OnStateChanged(_state);
                 if (_selectionResult.NeedToExportToiTunes)
                 {
                     var iTunesExporter = new iTunesExporter();
                     var exportingFiles = _selectionResult.VideoQualityInfoMap.Keys.
-                            Select(singleVideoInfo => Path.Combine(_selectionResult.OutputPath, singleVideoInfo.m_title)).
+                            Select(singleVideoInfo => Path.Combine(_selectionResult.OutputPath, FilenameTools.RemoveInvalidCharsFromFileName(singleVideoInfo.m_title) + _selectionResult.OutputType.GetFileExtension())).
                             ToList();
                     iTunesExporter.ConvertFinished(exportingFiles);
                 }
@@ -143,6 +143,7 @@ namespace VideoDownloader.Model.Tasks
             _state = GetForegroundState(_subtasks);
             if (e.State == State.Error)
             {
+                _error = e.Error;
                 Stop();
                 OnStateChanged(_state, _error);
                 return;

@@ -75,7 +75,7 @@ namespace VideoDownloader.Model.Conversion
 
         private static VideoHeight GetHeightNameForWideScreenAspect(int width)
         {
-            if (width <= 192)
+            if (width <= 266)
                 return VideoHeight._144p;
             if (width <= 330)
                 return VideoHeight._180p;
@@ -96,7 +96,7 @@ namespace VideoDownloader.Model.Conversion
 
         private static VideoHeight GetHeightNameForMovieAspect(int width)
         {
-            if (width <= 192)
+            if (width <= 350)
                 return VideoHeight._144p;
             if (width <= 435)
                 return VideoHeight._180p;

@@ -23,14 +23,13 @@ namespace VideoDownloader.Model.Conversion
                 Logger.Error("Cannot open mediasource from selected file");
                 Error = ConversionError.CannotOpenFile;
                 State = VideoDownloader.Model.State.Error;
-                OnErrorOccured();
             }
             return mediaSource;
         }
 
         protected override void FreeMediaSource(IMediaSourceStreams mediaSource)
         {
-            mediaSource.Close();
+            mediaSource?.Close();
         }
 
         protected override FormatFile GetFileFormat(IMediaSourceStreams mediaSource)

@@ -56,9 +56,8 @@ namespace VideoDownloader.Model.Tasks
                 if (subtask != null)
                 {
                     SubscribeSubtaskEvents(subtask);
+                    _subtasks.Add(subtask);
                 }
-
-                _subtasks.Add(subtask);
             }
         }
 

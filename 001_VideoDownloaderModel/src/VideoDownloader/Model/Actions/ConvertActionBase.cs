@@ -363,8 +363,7 @@ namespace VideoDownloader.Model.Actions
         private void ConverterErrorOccured( object sender )
         {
             _error = _converter.Error;
-            _state = State.Error;
-            OnStateChanged( _state, _error );
+            State = State.Error;
         }
 
         private void ConverterProgressChanged( object sender )

@@ -189,6 +189,7 @@ namespace VideoDownloader.Model.Subtasks
         private void RestartOnlyConversion()
         {
             _convertAction.Stop();
+            UnsubscribeFromConvertActionEvents();
 
             InitializeConvertAction();
 

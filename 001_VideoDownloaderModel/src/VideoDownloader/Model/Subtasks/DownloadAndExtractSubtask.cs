@@ -192,6 +192,7 @@ namespace VideoDownloader.Model.Subtasks
             if (CanRestoreExtraction())
             {
                 _currentAction = _extractAction;
+                SubscribeToExtractActionEvents();
             }
             else
             {

@@ -65,6 +65,10 @@ namespace VideoDownloader.Model.Actions
             var task = new Task<IError>(StartVideoAudioJoin);
             task.ContinueWith(task1 =>
                 {
+                    if (State == State.Stopped)
+                    {
+                        return;
+                    }
                     if (task1.Result != null)
                     {
                         Error = task1.Result;
@@ -129,6 +133,10 @@ namespace VideoDownloader.Model.Actions
 
         public void Restart()
         {
+            if (State == State.Working)
+            {
+                return;
+            }
             State = State.Initialized;
             Start(null);
         }

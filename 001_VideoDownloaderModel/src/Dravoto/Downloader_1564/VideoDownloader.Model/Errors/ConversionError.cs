@@ -67,6 +67,7 @@ namespace VideoDownloader.Model.Errors
 
         public static bool operator ==(ConversionError firstError, ConversionError secondError)
         {
+            if (ReferenceEquals(firstError, null) || ReferenceEquals(secondError, null)) return ReferenceEquals(firstError, secondError);
             return firstError.Error == secondError.Error;
         }
         public static bool operator !=(ConversionError firstError, ConversionError secondError)

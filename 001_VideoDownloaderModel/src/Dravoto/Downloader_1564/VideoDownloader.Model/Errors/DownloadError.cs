@@ -52,6 +52,7 @@ namespace VideoDownloader.Model.Errors
 
         public static bool operator ==(DownloadError firstError, DownloadError secondError)
         {
+            if (ReferenceEquals(firstError, null) || ReferenceEquals(secondError, null)) return ReferenceEquals(firstError, secondError);
             return firstError.Error == secondError.Error;
         }
 

@@ -110,7 +110,6 @@ namespace VideoDownloader.Model.Conversion
             }
             syncAd.AddTrack(StreamType.Video, 0, imageAd, 0);
             syncAd.AddTrack(StreamType.Audio, 0, silenceAd, 0);
-            joinAd.Add(syncAd, FM_TRANSITION.FM_TRANSITION_NONE, 0);
             joinAd.Add(source, FM_TRANSITION.FM_TRANSITION_NONE, 0);
             joinAd.Add(syncAd, FM_TRANSITION.FM_TRANSITION_NONE, 0);
             return joinAd;
@@ -129,16 +128,23 @@ namespace VideoDownloader.Model.Conversion
                 {
                     Error = ConversionError.NotExistingFolder;
                     _state = DownloaderState.Error;
-                    OnErrorOccured();
                     return;
                 }
 
                 _mediaSource = CreateMediaSource();
+                if (_state == DownloaderState.Error)
+                {
+                    return;
+                }
 
                 _selectedPreset = _converterUtils.GetPreset(_conversionTo);
                 if (_selectedPreset.GroupName != "MP3")
                 {
                     LoadCodecProfiles();
+                    if (_state == DownloaderState.Error)
+                    {
+                        return;
+                    }
                     SetCodecVideo();
                 }
                 InitializeFileFormat();
@@ -172,9 +178,8 @@ namespace VideoDownloader.Model.Conversion
             if (_videoConverter.Save(_outFile) != 0)
             {
                 Logger.Error("VideoConverter cannot save file.");
-                Error = ConversionError.NotExistingFolder;
+                Error = ConversionError.CannotSave;
                 _state = DownloaderState.Error;
-                OnErrorOccured();
                 return;
             }
             _converterTimer.Start();
@@ -194,7 +199,6 @@ namespace VideoDownloader.Model.Conversion
             {
                 Error = ConversionError.ConversionInitializeFailed;
                 _state = DownloaderState.Error;
-                OnErrorOccured();
             }
         }
 

@@ -39,7 +39,7 @@ namespace VideoDownloader.Model.Conversion
                 Logger.Error("Cannot open mediasource from selected file");
                 Error = VideoDownloader.Model.Errors.ConversionError.ConversionInitializeFailed;
                 State = VideoDownloader.Model.State.Error;
-                OnErrorOccured();
+                return null;
             }
             var source = new MediaSourceSyncReader();
             source.AddTrack(StreamType.Video, 0, _videoMediaSource, 0);
@@ -49,9 +49,9 @@ namespace VideoDownloader.Model.Conversion
 
         protected override void FreeMediaSource(IMediaSourceStreams mediaSource)
         {
-            mediaSource.Close();
-            _videoMediaSource.Close();
-            _audioMediaSource.Close();
+            mediaSource?.Close();
+            _videoMediaSource?.Close();
+            _audioMediaSource?.Close();
         }
 
         protected override FormatFile GetFileFormat(IMediaSourceStreams mediaSource)
