@@ -90,10 +90,7 @@ namespace Tests
             Assert.True(Jobs.WaitFor(() => first.State == State.Error));
             Assert.Equal(120000, new FileInfo(output).Length);
 
-            var parameters = new PersistentParameters(TaskAction.Download, new[] { output });
-            var selection = new VideoSelectionResult(info, new VideoDownloader.Model.Parsing.Link(info.VideoLink[0], TimeSpan.Zero), output, TaskAction.Download,
-                OutputType.FromActionAndQualityInfo(TaskAction.Download, info.VideoLink[0], VideoDownloader.Model.Conversion.ConversionType.Unknown), TimeSpan.Zero, parameters, false);
-            var subtask = SubtaskFactory.CreatePlaylistSubtask(new TaskInfo { AbstractInfo = info }, selection, output, info, PlaylistQuality.FullHDQuality, info.VideoLink[0], parameters);
+            var subtask = RestoringSubtask(info, output);
             Assert.Equal(TaskAction.Restore, subtask.CurrentAction);
             subtask.QueueItemReadyToStart += (sender, e) => subtask.Start(null);
 
@@ -108,10 +105,7 @@ namespace Tests
             var info = Jobs.VideoInfo(_server.Add("queued.mp4", bytes), "Queued", FormatType.MP4);
             var output = Path.Combine(_folder, "queued.mp4");
             File.WriteAllBytes(output, bytes.Take(100000).ToArray());
-            var parameters = new PersistentParameters(TaskAction.Download, new[] { output });
-            var selection = new VideoSelectionResult(info, new VideoDownloader.Model.Parsing.Link(info.VideoLink[0], TimeSpan.Zero), output, TaskAction.Download,
-                OutputType.FromActionAndQualityInfo(TaskAction.Download, info.VideoLink[0], VideoDownloader.Model.Conversion.ConversionType.Unknown), TimeSpan.Zero, parameters, false);
-            var subtask = SubtaskFactory.CreatePlaylistSubtask(new TaskInfo { AbstractInfo = info }, selection, output, info, PlaylistQuality.FullHDQuality, info.VideoLink[0], parameters);
+            var subtask = RestoringSubtask(info, output);
             subtask.QueueItemReadyToStart += (sender, e) => { subtask.Wait(); subtask.Continue(1); };
 
             Assert.True(Jobs.WaitFor(() => subtask.CurrentAction == TaskAction.Download && subtask.State == State.Finished, 20), subtask.CurrentAction + " " + subtask.State);
@@ -145,6 +139,15 @@ namespace Tests
             Assert.True(Jobs.WaitFor(() => stoppedDone && refusedDone, 20));
             Assert.Equal(State.Stopped, stopped.State);
             Assert.Equal(State.Error, refused.State);
+        }
+
+        /// <summary>A playlist item of a persistent download, as the program restores it: Restore, then Download</summary>
+        private static ISubtask RestoringSubtask(SingleVideoInfo info, string output)
+        {
+            var parameters = new PersistentParameters(TaskAction.Download, new[] { output });
+            var selection = new VideoSelectionResult(info, new VideoDownloader.Model.Parsing.Link(info.VideoLink[0], TimeSpan.Zero), output, TaskAction.Download,
+                OutputType.FromActionAndQualityInfo(TaskAction.Download, info.VideoLink[0], VideoDownloader.Model.Conversion.ConversionType.Unknown), TimeSpan.Zero, parameters, false);
+            return SubtaskFactory.CreatePlaylistSubtask(new TaskInfo { AbstractInfo = info }, selection, output, info, PlaylistQuality.FullHDQuality, info.VideoLink[0], parameters);
         }
 
         private RestoreAction Restore(string name, IDetector detector = null)
