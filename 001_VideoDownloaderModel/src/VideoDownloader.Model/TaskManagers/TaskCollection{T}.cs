@@ -8,7 +8,6 @@ using NLog;
 using VideoDownloader.Model.Enums;
 using VideoDownloader.Model.Subtasks;
 
-// ReSharper disable once CheckNamespace
 namespace VideoDownloader.Model.TaskManagers
 {
     public class TaskCollection<T> where T : ISubtask
