@@ -194,8 +194,7 @@ namespace VideoDownloader.Model {
 			}
 
 			var emptyInfo = new QualityInfo { m_audio = aInfo, m_video = vInfo };
-			var link = new Link( emptyInfo, new TimeSpan() );
-			return link;
+			return new Link( emptyInfo, new TimeSpan() );
 		}
 
 		#endregion

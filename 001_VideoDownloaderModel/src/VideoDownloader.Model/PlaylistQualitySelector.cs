@@ -11,16 +11,16 @@ namespace VideoDownloader.Model {
                 return audioLink;
             }
 
-            var vidoSize = quality.GetVideoSize();
+            var videoSize = quality.GetVideoSize();
 
             return video
                 .Select(videoLink => new {
                     videoLink,
-                    x = videoLink.VideoSize.Width - vidoSize.Width
+                    x = videoLink.VideoSize.Width - videoSize.Width
                 })
                 .Select(e => new {
                     e,
-                    y = e.videoLink.VideoSize.Height - vidoSize.Height
+                    y = e.videoLink.VideoSize.Height - videoSize.Height
                 })
                 .OrderBy(e => Math.Sqrt(e.e.x * e.e.x + e.y * e.y))
                 .ThenBy(e => PrioritizedMediaFormat(e.e.videoLink.DownloadInfo.m_formatType))

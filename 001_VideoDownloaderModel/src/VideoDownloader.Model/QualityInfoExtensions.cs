@@ -34,8 +34,7 @@ namespace VideoDownloader.Model
             }
 
             // video bitrate (kbps) * duration (seconds) / 8 / 1024 = size of video (Mbytes)
-            var result = (info.m_video.Bitrate + info.m_audio.Bitrate) * duration.TotalSeconds / 8192;
-            return result;
+            return (info.m_video.Bitrate + info.m_audio.Bitrate) * duration.TotalSeconds / 8192;
         }
 
         private static double GetOnlineExtractionFileSize(QualityInfo info, TimeSpan duration)

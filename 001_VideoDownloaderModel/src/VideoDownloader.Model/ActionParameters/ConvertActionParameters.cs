@@ -9,12 +9,12 @@ namespace VideoDownloader.Model.ActionParameters
         public ConversionType ConversionType { get; private set; }
         public QualityInfo QualityInfo { get; set; }
 
-        public ConvertActionParameters(string inputFilename, string outputFIlename, ConversionType conversionType, QualityInfo qualityInfo)
+        public ConvertActionParameters(string inputFilename, string outputFilename, ConversionType conversionType, QualityInfo qualityInfo)
         {
             InputFilename = inputFilename;
             ConversionType = conversionType;
             QualityInfo = qualityInfo;
-            ResultFilename = outputFIlename;
+            ResultFilename = outputFilename;
         }
     }
 }

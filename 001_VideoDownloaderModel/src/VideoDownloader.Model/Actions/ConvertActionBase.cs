@@ -299,7 +299,7 @@ namespace VideoDownloader.Model.Actions
             try
             {
                 _converter = CreateConverter();
-                SubscrubeToConverterEvents(_converter);
+                SubscribeToConverterEvents(_converter);
                 _state = State.Initialized;
             }
             catch ( Exception )
@@ -310,7 +310,7 @@ namespace VideoDownloader.Model.Actions
             }
         }
 
-        private void SubscrubeToConverterEvents(MediaConverterBase converter)
+        private void SubscribeToConverterEvents(MediaConverterBase converter)
         {
             converter.ProgressChanged += ConverterProgressChanged;
             converter.ConversionEnded += ConverterConversionEnded;

@@ -29,22 +29,22 @@ namespace VideoDownloader.Model.Conversion
         {
             double aspect = (double)width / height;
 
-            double del1 = System.Math.Abs(aspect - GetAspectValue(VideoAspect.Standart));
-            double del2 = System.Math.Abs(aspect - GetAspectValue(VideoAspect.WideScreen));
-            double del3 = System.Math.Abs(aspect - GetAspectValue(VideoAspect.Movie));
+            double standartDelta = System.Math.Abs(aspect - GetAspectValue(VideoAspect.Standart));
+            double wideScreenDelta = System.Math.Abs(aspect - GetAspectValue(VideoAspect.WideScreen));
+            double movieDelta = System.Math.Abs(aspect - GetAspectValue(VideoAspect.Movie));
 
-            double minDel = del1;
-            VideoAspect resAspect = VideoAspect.Standart;
-            if (del2 < minDel)
+            double minDelta = standartDelta;
+            VideoAspect nearestAspect = VideoAspect.Standart;
+            if (wideScreenDelta < minDelta)
             {
-                minDel = del2;
-                resAspect = VideoAspect.WideScreen;
+                minDelta = wideScreenDelta;
+                nearestAspect = VideoAspect.WideScreen;
             }
-            if (del3 < minDel)
+            if (movieDelta < minDelta)
             {
-                resAspect = VideoAspect.Movie;
+                nearestAspect = VideoAspect.Movie;
             }
-            return resAspect;
+            return nearestAspect;
         }
 
         private static int GetWidthByAspect(int height, VideoAspect aspect)

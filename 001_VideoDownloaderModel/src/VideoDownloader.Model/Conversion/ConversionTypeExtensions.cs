@@ -18,7 +18,7 @@ namespace VideoDownloader.Model.Conversion
         private const string FlvPresetKey = "FLV";
 
         private const string AviPresetName = "Original";
-        private const string MkvPreserName = "Original";
+        private const string MkvPresetName = "Original";
         private const string AndroidPresetName = "Large screen 480p";
         private const string ApplePresetName = "iPod Classic, Nano";
         private const string AppleIPadPresetName = "iPad, iPad 2";
@@ -41,7 +41,7 @@ namespace VideoDownloader.Model.Conversion
                 "defaultiTunesCheckBoxValue_iPad",
                 "defaultiTunesCheckBoxValue_MP3"
             };
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < conversionTypes.Length; i++)
             {
                 yield return new Tuple<ConversionType, string>(conversionTypes[i], registryPaths[i]);
             }
@@ -119,7 +119,7 @@ namespace VideoDownloader.Model.Conversion
                 case ConversionType.AVI:
                     return AviPresetName;
                 case ConversionType.MKV:
-                    return MkvPreserName;
+                    return MkvPresetName;
                 case ConversionType.Apple:
                     return ApplePresetName;
                 case ConversionType.AppleIPad:

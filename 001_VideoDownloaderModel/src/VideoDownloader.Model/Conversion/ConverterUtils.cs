@@ -24,10 +24,10 @@ namespace VideoDownloader.Model.Conversion
 
         public int OutputVideoBitrate(Preset preset, VideoCodecProfile profile, int width, int height, double framerate, QualityInfo info)
         {
-            int ourBitsPerPixelPerSecond = 2;
+            int bitsPerPixelPerSecond = 2;
             int result = -1;
 
-            int osBitrate = this.MinVideoBitrate(width, height, framerate);
+            int minBitrate = this.MinVideoBitrate(width, height, framerate);
             VideoCodec videoCodec = ConverterSettings.Instance.CodecManager.VideoCodecByCodecSTR(profile.VideoCodecPreset(false, 1).CodecSTR);
             
             if (preset.Video.Bitrate.Value > 0)
@@ -39,7 +39,7 @@ namespace VideoDownloader.Model.Conversion
                 switch (videoCodec.BitrateFormulaNum)
                 {
                     case 0:
-                        result = (int)(width * height * ourBitsPerPixelPerSecond * 0.07 * framerate);
+                        result = (int)(width * height * bitsPerPixelPerSecond * 0.07 * framerate);
                         break;
                     case 1:
                         result = (int)(Math.Sqrt(width * width + height * height) * 2000 * Math.Sqrt(framerate / 24));
@@ -50,7 +50,7 @@ namespace VideoDownloader.Model.Conversion
                 }
             }
                     
-            result = Math.Max(Math.Max(osBitrate, preset.Video.Bitrate.Min), result);
+            result = Math.Max(Math.Max(minBitrate, preset.Video.Bitrate.Min), result);
 
             if (videoCodec != null && videoCodec.MaxBitrate > 0)
             {
@@ -67,20 +67,20 @@ namespace VideoDownloader.Model.Conversion
                 return 0;
             }
 
-            int bitsPerPixel = 1;
+            int channelsFactor = 1;
             switch (channels)
             {
                 case 1:
-                    bitsPerPixel = 1;
+                    channelsFactor = 1;
                     break;
                 case 2:
-                    bitsPerPixel = 2;
+                    channelsFactor = 2;
                     break;
                 case 6:
-                    bitsPerPixel = 4;
+                    channelsFactor = 4;
                     break;
                 case 8:
-                    bitsPerPixel = 5;
+                    channelsFactor = 5;
                     break;
             }
 
@@ -91,7 +91,7 @@ namespace VideoDownloader.Model.Conversion
             }
             else
             {
-                result = (int)(bitsPerPixel * 2.5 * sampleRate);
+                result = (int)(channelsFactor * 2.5 * sampleRate);
             }
 
             if (AudioProfileManager.isAnyBitrate(preset.Audio.CodecSTR))
@@ -105,7 +105,7 @@ namespace VideoDownloader.Model.Conversion
             AudioProfileManager.Group = preset.GroupName.ToUpper();
             AudioProfileManager.CodecsGUID = preset.Audio.CodecSTR;
             AudioProfileManager.Channels = (byte)channels;
-            AudioProfileManager.SamplePerSec = (int)sampleRate;
+            AudioProfileManager.SamplePerSec = sampleRate;
             AudioProfileManager.BitsPerSample = (byte)sampleSize;
             AudioProfileManager.SetFilter();
             List<int> bitratesPosible = AudioProfileManager.GetBytesPerSec();
@@ -166,9 +166,9 @@ namespace VideoDownloader.Model.Conversion
                 result = inputAudioCodec.SampleRate;
             }
 
-            List<int> sampleatesPosible = AudioProfileManager.GetSamplePerSec();
+            List<int> sampleRatesPosible = AudioProfileManager.GetSamplePerSec();
 
-            return this.OutputValue(sampleatesPosible, result, preset.Audio.SampleRate.Min, preset.Audio.SampleRate.Max);
+            return this.OutputValue(sampleRatesPosible, result, preset.Audio.SampleRate.Min, preset.Audio.SampleRate.Max);
         }
 
         public int OutputSampleSize(Preset preset, FormatCodecAudio inputAudioCodec, int channels, int sampleRate)
@@ -182,7 +182,7 @@ namespace VideoDownloader.Model.Conversion
             AudioProfileManager.Format = preset.FormatFile.Format;
             AudioProfileManager.Group = preset.GroupName.ToUpper();
             AudioProfileManager.CodecsGUID = preset.Audio.CodecSTR;
-            AudioProfileManager.SamplePerSec = (int)sampleRate;
+            AudioProfileManager.SamplePerSec = sampleRate;
             AudioProfileManager.Channels = (byte)channels;
             AudioProfileManager.GUIView = 1;
             AudioProfileManager.SetFilter();
@@ -459,7 +459,7 @@ namespace VideoDownloader.Model.Conversion
                 }
                 else
                 {
-                    outputFormatAudio.CodecBSTR = "libmp3lame";
+                    outputFormatAudio.CodecBSTR = ConverterSettings.AudioCodecMP3;
                 }
 
                 outputFormatAudio.Channels = this.OutputChannels(preset, inputFormatAudio);

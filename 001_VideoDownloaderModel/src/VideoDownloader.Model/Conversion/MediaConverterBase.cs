@@ -153,10 +153,10 @@ namespace VideoDownloader.Model.Conversion
                 _videoConverter.SetSource(_mediaSource);
                 Start();
             }
-            catch (Exception excec)
+            catch (Exception exception)
             {
                 FreeMediaSource(_mediaSource);
-                Logger.ErrorException("Conversion initialization failed.", excec);
+                Logger.ErrorException("Conversion initialization failed.", exception);
                 Error = ConversionError.ConversionInitializeFailed;
                 _mediaSource = null;
                 _converterTimer = null;
@@ -325,7 +325,7 @@ namespace VideoDownloader.Model.Conversion
                 if (progress == -1)
                 {
                     _converterTimer.Stop();
-                    if (IsOutputuFileExists())
+                    if (IsOutputFileExists())
                     {
                         OnConversionEnded();
                     }
@@ -339,7 +339,7 @@ namespace VideoDownloader.Model.Conversion
             }
         }
 
-        private bool IsOutputuFileExists()
+        private bool IsOutputFileExists()
         {
             if (File.Exists(_outFile))
             {

@@ -98,9 +98,9 @@ namespace VideoDownloader.Model.Conversion
             if (ITunesProc == null)
             {
                 ITunesProc = new iTunesProcessor();
-                bool result2 = true;
-                ErrorCode errCode = ITunesProc.detectITunes(ref result2);
-                if (((errCode == ErrorCode.NoError) && !result2) || (errCode != ErrorCode.NoError))
+                bool detected = true;
+                ErrorCode errCode = ITunesProc.detectITunes(ref detected);
+                if (((errCode == ErrorCode.NoError) && !detected) || (errCode != ErrorCode.NoError))
                 {
                     ExportToiTunesErrorMsg = FreemakeCommon.MsgTextErrInitiTunes;
                     ITunesProc.freeITunesLib();
@@ -142,9 +142,9 @@ namespace VideoDownloader.Model.Conversion
             if (ITunesProc == null)
             {
                 ITunesProc = new iTunesProcessor();
-                var result2 = true;
-                ErrorCode errCode = ITunesProc.detectITunes(ref result2);
-                if (((errCode == ErrorCode.NoError) && !result2) || (errCode != ErrorCode.NoError))
+                var detected = true;
+                ErrorCode errCode = ITunesProc.detectITunes(ref detected);
+                if (((errCode == ErrorCode.NoError) && !detected) || (errCode != ErrorCode.NoError))
                 {
                     ExportToiTunesErrorMsg = FreemakeCommon.MsgTextErrInitiTunes;
                     ITunesProc.freeITunesLib();

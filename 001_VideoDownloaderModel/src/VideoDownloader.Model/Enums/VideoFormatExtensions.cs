@@ -12,9 +12,9 @@ namespace VideoDownloader.Model.Enums
         {
             switch ((int)format)
             {
-                case 1: return VideoFormat.FLV;
-                case 2: return VideoFormat.MP4;
-                case 3: return VideoFormat.GP3;
+                case FormatType.FLV: return VideoFormat.FLV;
+                case FormatType.MP4: return VideoFormat.MP4;
+                case FormatType.GP3: return VideoFormat.GP3;
                 case 6: return VideoFormat.WebM;
                 case 7: return VideoFormat.MKV;
                 default: return VideoFormat.Unknown;

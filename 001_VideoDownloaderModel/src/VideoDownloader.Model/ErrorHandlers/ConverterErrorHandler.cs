@@ -10,8 +10,7 @@ namespace VideoDownloader.Model.ErrorHandlers
     {
         public IError ParseError(uint error)
         {
-            ConversionError result = error;
-            return result;
+            return (ConversionError)error;
         }
     }
 }

@@ -12,16 +12,16 @@ namespace VideoDownloader.Model.ErrorReporter
         {
             try
             {
-                string directoryThread = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), _callStackTraceDirectory);
+                string directory = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), _callStackTraceDirectory);
 
-                if (!Directory.Exists(directoryThread)) Directory.CreateDirectory(directoryThread);
+                if (!Directory.Exists(directory)) Directory.CreateDirectory(directory);
 
                 string finalUiPath;
                 int i = 0;
 
                 do
                 {
-                    finalUiPath = Path.Combine(directoryThread, "CallStackUI" + i + ".txt");
+                    finalUiPath = Path.Combine(directory, "CallStackUI" + i + ".txt");
                     i++;
                 }
                 while (File.Exists(finalUiPath));

@@ -154,7 +154,7 @@ namespace VideoDownloader.Model.History
 
         #region Properties
 
-        internal HistoryItem(string url, string title, string outputPath, DateTime time, Bitmap thumbnail, AlvaLin.SiteID siteId, TimeSpan duaration, double size, bool isAdult, string anotherUrl = null)
+        internal HistoryItem(string url, string title, string outputPath, DateTime time, Bitmap thumbnail, AlvaLin.SiteID siteId, TimeSpan duration, double size, bool isAdult, string anotherUrl = null)
         {
             Url = url;
             Title = title;
@@ -163,7 +163,7 @@ namespace VideoDownloader.Model.History
             _thumbPath = null;
             _thumbnail = LoadImage(thumbnail);
             SiteId = siteId;
-            Duration = duaration;
+            Duration = duration;
             Size = size;
             IsAdult = isAdult;
 

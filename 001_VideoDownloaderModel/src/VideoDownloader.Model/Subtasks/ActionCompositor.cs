@@ -55,16 +55,16 @@ namespace VideoDownloader.Model.Subtasks
 
 		private void SubscribeToActionEvents(IAction action)
 		{
-			action.Completed += (ActionCompleted);
-			action.ProgressChanged += (ActionProgressChanged);
-			action.StateChanged += (ActionStateChanged);
+			action.Completed += ActionCompleted;
+			action.ProgressChanged += ActionProgressChanged;
+			action.StateChanged += ActionStateChanged;
 		}
 
 		private void UnsubscribeFromActionEvents(IAction action)
 		{
-			action.Completed -= (ActionCompleted);
-			action.ProgressChanged -= (ActionProgressChanged);
-			action.StateChanged -= (ActionStateChanged);
+			action.Completed -= ActionCompleted;
+			action.ProgressChanged -= ActionProgressChanged;
+			action.StateChanged -= ActionStateChanged;
 		}
 
 		void ActionStateChanged(object sender, VideoDownloader.Model.CustomEventArgs.StateChangedEventArgs e)
@@ -240,8 +240,7 @@ namespace VideoDownloader.Model.Subtasks
 
 		public int Continue(int count)
 		{
-			var value = (_current as IWaitable)?.Continue(count);
-			return value ?? 0;
+			return (_current as IWaitable)?.Continue(count) ?? 0;
 		}
 
 		public List<string> TempPathes

@@ -265,9 +265,9 @@ namespace VideoDownloader.Model.Subtasks
 
         private void InitializeDownloadAction()
         {
-            var _downloaderErrorHandler = new DownloaderErrorHandler();
+            var downloaderErrorHandler = new DownloaderErrorHandler();
 
-            var creator = new QualityInfoActionCreator(_videoInfo, _downloaderErrorHandler, _isPersistent, null, 
+            var creator = new QualityInfoActionCreator(_videoInfo, downloaderErrorHandler, _isPersistent, null, 
                 _tempPath, new MediaPathCreator(ModelResources.DownloaderTempFolderName), ApplicationSettings.Instance.SegmentsCount, new SimpleFileOperations());
 
             _qualityInfo.Visit(creator);

@@ -231,9 +231,9 @@ namespace VideoDownloader.Model.Subtasks
 
         private void InitializeDownloadAction(SingleVideoInfo videoInfo, QualityInfo info, string path)
         {
-            var _downloaderErrorHandler = new DownloaderErrorHandler();
+            var downloaderErrorHandler = new DownloaderErrorHandler();
 
-            var creator = new QualityInfoActionCreator(videoInfo, _downloaderErrorHandler, _isPersistent, null,
+            var creator = new QualityInfoActionCreator(videoInfo, downloaderErrorHandler, _isPersistent, null,
                 path, new MediaPathCreator(ModelResources.DownloaderTempFolderName), ApplicationSettings.Instance.SegmentsCount, new SimpleFileOperations());
 
             info.Visit(creator);
@@ -383,7 +383,7 @@ namespace VideoDownloader.Model.Subtasks
 
         #endregion
 
-        #region Interface Requurements
+        #region Interface Requirements
 
         public int WorkingTasksCount => 1;
 

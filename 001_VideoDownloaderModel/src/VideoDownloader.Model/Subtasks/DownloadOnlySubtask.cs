@@ -56,7 +56,7 @@ namespace VideoDownloader.Model.Subtasks
 			catch (Exception)
 			{
 				_state = State.Error;
-				_initError = new DownloadError(39);
+				_initError = new DownloadError(DownloadError.InitlalizationError);
 				OnStateChanged(_state, _initError);
 			}
 		}

@@ -261,9 +261,8 @@ namespace VideoDownloader.Model.TaskManagers
                         continue;
                     }
 
-                    int count1 = queuedTasks;
-                    int count2 = QueueEnabled ? queueLimit - queuedTasks : 0;
-                    queuedTasks = count1 + task.Continue(count2);
+                    int freeSlots = QueueEnabled ? queueLimit - queuedTasks : 0;
+                    queuedTasks += task.Continue(freeSlots);
                 }
             }
 

@@ -7,7 +7,7 @@ namespace VideoDownloader.Model.Utils
 	{
 		private static VideoAspect GetAspect(int width, int height)
 		{
-			var videoAspect = (double)width / (double)height;
+			var videoAspect = (double)width / height;
 			var standartAspectDiff = System.Math.Abs(videoAspect - GetAspectValue(VideoAspect.Standart));
 			var wideScreenAspectDiff = System.Math.Abs(videoAspect - GetAspectValue(VideoAspect.WideScreen));
 			var movieAspectDiff = System.Math.Abs(videoAspect - GetAspectValue(VideoAspect.Movie));
@@ -110,14 +110,12 @@ namespace VideoDownloader.Model.Utils
 		{
 			var aspect = GetAspect(videoSize.Width, videoSize.Height);
 			var width = GetWidthByAspect(videoSize.Height, aspect);
-			var videoHeight = GetNearestStandartHeight(width, aspect);
-			return videoHeight;
+			return GetNearestStandartHeight(width, aspect);
 		}
 
 		private static int GetWidthByAspect(int height, VideoAspect aspect)
 		{
-			var width = (int)(height * GetAspectValue(aspect));
-			return width;
+			return (int)(height * GetAspectValue(aspect));
 		}
 	}
 }
