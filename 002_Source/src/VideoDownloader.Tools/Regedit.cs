@@ -10,21 +10,21 @@ namespace VideoDownloader.Tools
         private string _regPath;
 
         private RegistryKey _registryKey;
-        private RegistryHive _regisrtyHive;
+        private RegistryHive _registryHive;
         private RegistryKey _baseRegistryKey;
 
         public Regedit(string regPath, RegistryHive registryHive = RegistryHive.CurrentUser)
         {
             _regPath = regPath;
             _registryKey = null;
-            _regisrtyHive = registryHive;
+            _registryHive = registryHive;
 
-            if (_regisrtyHive == RegistryHive.CurrentUser)
+            if (_registryHive == RegistryHive.CurrentUser)
             {
                 _baseRegistryKey = Registry.CurrentUser;
                 _registryKey = _baseRegistryKey.CreateSubKey(_regPath);
             }
-            else if (_regisrtyHive == RegistryHive.LocalMachine)
+            else if (_registryHive == RegistryHive.LocalMachine)
             {
                 _baseRegistryKey = Registry.LocalMachine;
             }
@@ -225,9 +225,9 @@ namespace VideoDownloader.Tools
                 if (_registryKey != null)
                 {
                     double value;
-                    bool res = double.TryParse((string)_registryKey.GetValue(name, defaultValue.ToString()), out value);
+                    bool parsed = double.TryParse((string)_registryKey.GetValue(name, defaultValue.ToString()), out value);
                     _registryKey.Close();
-                    if (res)
+                    if (parsed)
                     {
                         return value;
                     }

@@ -55,7 +55,7 @@ namespace VideoDownloader.Tools
 
         public bool Exists(ViewModelBase viewModel)
         {
-            return (_links.ContainsKey(viewModel));
+            return _links.ContainsKey(viewModel);
         }
 
         public Window GetView(ViewModelBase viewModel)

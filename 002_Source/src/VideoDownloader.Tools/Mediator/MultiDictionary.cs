@@ -12,7 +12,7 @@ namespace VideoDownloader.Tools.Mediator
         /// <param name="newItem"></param>
         public void Add(TKey key, TValue newItem)
         {
-            KeyExist(key);
+            EnsureListExists(key);
 
             this[key].Add(newItem);
         }
@@ -25,7 +25,7 @@ namespace VideoDownloader.Tools.Mediator
         /// <param name="items">objects or callbacks</param>
         public void AddRange(TKey key, IEnumerable<TValue> items)
         {
-            KeyExist(key);
+            EnsureListExists(key);
 
             this[key].AddRange(items);
         }
@@ -78,7 +78,7 @@ namespace VideoDownloader.Tools.Mediator
         /// makes sure a list exists for the key
         /// </summary>
         /// <param name="key"></param>
-        private void KeyExist(TKey key)
+        private void EnsureListExists(TKey key)
         {
             if (ContainsKey(key))
             {
