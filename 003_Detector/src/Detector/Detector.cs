@@ -10,10 +10,10 @@ namespace AlvaLin
     {
         public bool Open(SingleVideoInfo info, DetectMode level)
         {
-            m_needProcess = (int)info.VideoLink.Count;
+            m_needProcess = info.VideoLink.Count;
             m_videoInfo = info;
 
-            DetectorHelper.AssingProtocol(m_videoInfo);
+            DetectorHelper.AssignProtocol(m_videoInfo);
 
             if (level == DetectMode.Restore)
                 level = DetectMode.http;
@@ -35,31 +35,31 @@ namespace AlvaLin
 
         private void ProcessDetect(SingleVideoInfo info, DetectMode level)
         {
-            foreach (QualityInfo m_qualityInfo in new List<QualityInfo>(info.VideoLink))
+            foreach (QualityInfo qualityInfo in new List<QualityInfo>(info.VideoLink))
             {
-                if ((level == DetectMode.http) || ((level == DetectMode.ffmpeg) && (m_qualityInfo.m_protocol == Protocol.RTMP)))
+                if ((level == DetectMode.http) || ((level == DetectMode.ffmpeg) && (qualityInfo.m_protocol == Protocol.RTMP)))
                 {
-                    ThreadPool.QueueUserWorkItem(o => { ProcessDetectResult(DetectorHelper.ProcessNormalDetect(m_qualityInfo)); });
+                    ThreadPool.QueueUserWorkItem(o => { ProcessDetectResult(DetectorHelper.ProcessNormalDetect(qualityInfo)); });
                 }
                 else
                 {
-                    MediaSourceFile mSource = new MediaSourceFile();
-                    ThreadPool.QueueUserWorkItem(o => { ProcessDetectResult(DetectorHelper.ProcessFFMpegDetect(m_qualityInfo, mSource)); });
+                    MediaSourceFile mediaSource = new MediaSourceFile();
+                    ThreadPool.QueueUserWorkItem(o => { ProcessDetectResult(DetectorHelper.ProcessFFMpegDetect(qualityInfo, mediaSource)); });
                 }
             }
         }
 
-        private void ProcessDetectResult(DetectorHelper.DetectResult r)
+        private void ProcessDetectResult(DetectorHelper.DetectResult result)
         {
             lock (m_lock)
             {
-                if (r.isAlive)
+                if (result.isAlive)
                 {
                     if (m_videoInfo.m_duration == 0)
-                        m_videoInfo.m_duration = r.duration;
+                        m_videoInfo.m_duration = result.duration;
                 }
                 else
-                    m_videoInfo.VideoLink.Remove(r.QualityInfo);
+                    m_videoInfo.VideoLink.Remove(result.QualityInfo);
 
                 m_needProcess--;
             }

@@ -15,7 +15,7 @@ namespace ValriNo
             {
                 case SiteID.YouTube:
                     {
-                        AssingMediaParamYouTube(vInfo);
+                        AssignMediaParamYouTube(vInfo);
                         mode = DetectMode.http;
                     } break;
                 case SiteID.mail_ru:
@@ -25,7 +25,7 @@ namespace ValriNo
                     {
                         if ((vInfo.m_redirectUrl != null) && vInfo.m_redirectUrl.Contains(@"youtube"))
                         {
-                            AssingMediaParamYouTube(vInfo);
+                            AssignMediaParamYouTube(vInfo);
                             mode = DetectMode.http;
                         }
                         else
@@ -58,7 +58,7 @@ namespace ValriNo
                     {
                         if ((vInfo.m_redirectUrl != null) && vInfo.m_redirectUrl.Contains(@"youtube"))
                         {
-                            AssingMediaParamYouTube(vInfo);
+                            AssignMediaParamYouTube(vInfo);
                             mode = DetectMode.http;
                         }
                         else
@@ -70,7 +70,7 @@ namespace ValriNo
                     {
                         if ((vInfo.m_redirectUrl != null) && vInfo.m_redirectUrl.Contains(@"youtube"))
                         {
-                            AssingMediaParamYouTube(vInfo);
+                            AssignMediaParamYouTube(vInfo);
                             mode = DetectMode.http;
                         }
                         else
@@ -103,7 +103,7 @@ namespace ValriNo
             }
         }
 
-        private static void AssingMediaParamYouTube(SingleVideoInfo vInfo)
+        private static void AssignMediaParamYouTube(SingleVideoInfo vInfo)
         {
             for (int i = 0; i < vInfo.VideoLink.Count; i++)
             {
@@ -114,7 +114,7 @@ namespace ValriNo
                 }
                 catch
                 {
-                    throw new ArgumentException("Mode AUTO but MappingTable.Audio doesn't contain entry for SiteID : " + qInfo.m_siteID + ", QualityID : " + qInfo.m_qualityID); ;
+                    throw new ArgumentException("Mode AUTO but MappingTable.Audio doesn't contain entry for SiteID : " + qInfo.m_siteID + ", QualityID : " + qInfo.m_qualityID);
                 }
                 try
                 {

@@ -4,6 +4,7 @@ using System.Net;
 using System.Text.RegularExpressions;
 using System.Threading;
 using AlvaLin;
+using VideoDownloader.Common;
 using GlobalSettings;
 using FMMediaSourceLib;
 
@@ -11,22 +12,22 @@ namespace ValriNo
 {
     public static class DetectorHelper
     {
-        public static void AssingProtocol(SingleVideoInfo vInfo)
+        public static void AssignProtocol(SingleVideoInfo vInfo)
         {
             foreach (QualityInfo qInfo in vInfo.VideoLink)
-                AssingProtocol(ref qInfo.m_protocol, qInfo.m_url);
+                AssignProtocol(ref qInfo.m_protocol, qInfo.m_url);
         }
 
-        public static void AssingProtocol(ref Protocol protocol, string p)
+        public static void AssignProtocol(ref Protocol protocol, string url)
         {
-            Match m = Regex.Match(p, @"^https?://");
+            Match m = Regex.Match(url, @"^https?://");
             if (m.Success)
             {
                 protocol = AlvaLin.Protocol.HTTP;
                 return;
             }
 
-            m = Regex.Match(p, @"^rtmp.?://");
+            m = Regex.Match(url, @"^rtmp.?://");
             if (m.Success)
                 protocol = AlvaLin.Protocol.RTMP;
         }
@@ -38,17 +39,15 @@ namespace ValriNo
             internal long duration = 0;
         }
 
-        internal static DetectResult ProcessNormalDetect(QualityInfo l)
+        internal static DetectResult ProcessNormalDetect(QualityInfo qualityInfo)
         {
-            DetectResult m_result = new DetectResult();
+            DetectResult result = new DetectResult();
 
-            m_result.isAlive = true;
-            m_result.QualityInfo = l;
-            if (l.m_protocol == Protocol.HTTP)
+            result.isAlive = true;
+            result.QualityInfo = qualityInfo;
+            if (qualityInfo.m_protocol == Protocol.HTTP)
             {
-                HttpWebRequest request = null;
-
-                request = HttpGen.Instance().CreateRequest(l.m_url, SerializeableCookie.Convert(l.m_cookie));
+                HttpWebRequest request = HttpGen.Instance().CreateRequest(qualityInfo.m_url, SerializeableCookie.Convert(qualityInfo.m_cookie));
                 request.Timeout = 30000; // 30 сек ждем ответа
                 HttpWebResponse response = null;
                 try
@@ -57,59 +56,58 @@ namespace ValriNo
                 }
                 catch (Exception)
                 {
-                    m_result.isAlive = false;
+                    result.isAlive = false;
                 }
 
-                if (m_result.isAlive)
+                if (result.isAlive)
                 {
-                    l.m_size = response.ContentLength;
+                    qualityInfo.m_size = response.ContentLength;
                     response.Close();
                 }
             }
-            return m_result;
+            return result;
         }
 
-        internal static DetectResult ProcessFFMpegDetect(QualityInfo l, MediaSourceFile source)
+        internal static DetectResult ProcessFFMpegDetect(QualityInfo qualityInfo, MediaSourceFile source)
         {
-            DetectResult m_result = new DetectResult();
+            DetectResult result = new DetectResult();
 
-            m_result.QualityInfo = l;
-            m_result.isAlive = source.Open(l.m_url) == 0;
-            if (m_result.isAlive)
+            result.QualityInfo = qualityInfo;
+            result.isAlive = source.Open(qualityInfo.m_url) == 0;
+            if (result.isAlive)
             {
-                m_result.duration = source.DurationOriginal / 1000000;
-                var video = source.GetTrackCodecFormat(0, 0) as FMMediaFormatsLib.FormatCodecVideo;
-                var audio = source.GetTrackCodecFormat(1, 0) as FMMediaFormatsLib.FormatCodecAudio;
+                result.duration = source.DurationOriginal / 1000000;
+                var video = source.GetTrackCodecFormat(StreamType.Video, 0) as FMMediaFormatsLib.FormatCodecVideo;
+                var audio = source.GetTrackCodecFormat(StreamType.Audio, 0) as FMMediaFormatsLib.FormatCodecAudio;
                 if (video != null)
-                    l.m_video = new FormatCodecVideoAdapter(video);
+                    qualityInfo.m_video = new FormatCodecVideoAdapter(video);
                 if (audio != null)
-                    l.m_audio = new FormatCodecAudioAdapter(audio);
-                if (l.m_protocol == Protocol.HTTP)
-                    l.m_size = GetFileLength(l);
+                    qualityInfo.m_audio = new FormatCodecAudioAdapter(audio);
+                if (qualityInfo.m_protocol == Protocol.HTTP)
+                    qualityInfo.m_size = GetFileLength(qualityInfo);
                 source.Close();
             }
-            return m_result;
+            return result;
         }
 
         private static long GetFileLength(QualityInfo qInfo)
         {
-            long m_size = 0;
+            long size = 0;
             try
             {
-                HttpWebRequest m_request = null;
-                m_request = HttpGen.Instance().CreateRequest(qInfo.m_url, SerializeableCookie.Convert(qInfo.m_cookie));
-                m_request.UserAgent = "Mozilla/4.0 (compatible; MSIE 7.0; Windows NT 6.0)";
-                m_request.Accept = "text/html,application/xhtml+xml,application/xml;q=0.9,*/*;q=0.8";
-                using (HttpWebResponse response = HttpGen.Instance().GetResponse(m_request))
+                HttpWebRequest request = HttpGen.Instance().CreateRequest(qInfo.m_url, SerializeableCookie.Convert(qInfo.m_cookie));
+                request.UserAgent = "Mozilla/4.0 (compatible; MSIE 7.0; Windows NT 6.0)";
+                request.Accept = "text/html,application/xhtml+xml,application/xml;q=0.9,*/*;q=0.8";
+                using (HttpWebResponse response = HttpGen.Instance().GetResponse(request))
                 {
-                    m_size = response.ContentLength;
+                    size = response.ContentLength;
                 }
             }
             catch
             {
-                m_size = 0;
+                size = 0;
             }
-            return m_size;
+            return size;
 
         }
 
@@ -117,13 +115,11 @@ namespace ValriNo
 
         private static void DownloadHeader(QualityInfo qInfo, string filename, long count, ref long filesize)
         {
-            HttpWebRequest m_request = null;
+            HttpWebRequest request = HttpGen.Instance().CreateRequest(qInfo.m_url, SerializeableCookie.Convert(qInfo.m_cookie));
+            request.UserAgent = "Mozilla/4.0 (compatible; MSIE 7.0; Windows NT 6.0)";
+            request.Accept = "text/html,application/xhtml+xml,application/xml;q=0.9,*/*;q=0.8";
 
-            m_request = HttpGen.Instance().CreateRequest(qInfo.m_url, SerializeableCookie.Convert(qInfo.m_cookie));
-            m_request.UserAgent = "Mozilla/4.0 (compatible; MSIE 7.0; Windows NT 6.0)";
-            m_request.Accept = "text/html,application/xhtml+xml,application/xml;q=0.9,*/*;q=0.8";
-
-            using (HttpWebResponse response = HttpGen.Instance().GetResponse(m_request))
+            using (HttpWebResponse response = HttpGen.Instance().GetResponse(request))
             {
                 filesize = response.ContentLength;
                 using (Stream sourceStream = response.GetResponseStream())

@@ -7,8 +7,8 @@ namespace ValriNo
     {
         static MappingTable()
         {
-            AssingAudioParam();
-            AssingVideoParam();
+            AssignAudioParam();
+            AssignVideoParam();
         }
 
         private static FormatCodecVideoAdapter InitFormatCodecVideo(CodecID codecID, int bitrate, int width, int height)
@@ -49,7 +49,7 @@ namespace ValriNo
             }
         }
 
-        private static void AssingVideoParam()
+        private static void AssignVideoParam()
         {
             Video = new Dictionary<SiteID, Dictionary<QualityID, FormatCodecVideoAdapter>>();
 
@@ -77,7 +77,7 @@ namespace ValriNo
             Video.Add(SiteID.VKontakte, VKontakte);
         }
 
-        private static void AssingAudioParam()
+        private static void AssignAudioParam()
         {
             Audio = new Dictionary<SiteID, Dictionary<QualityID, FormatCodecAudioAdapter>>();
             Dictionary<QualityID, FormatCodecAudioAdapter> YouTube = new Dictionary<QualityID, FormatCodecAudioAdapter>
