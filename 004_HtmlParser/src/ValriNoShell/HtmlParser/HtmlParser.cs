@@ -88,7 +88,7 @@ namespace ValriNo
             }
             catch (UnsupportedSiteException)
             {
-                m_error = 65;
+                m_error = ParserError.UNSUPPORTED_SITE;
             }
             catch(SocketException ex)
             {
@@ -97,11 +97,11 @@ namespace ValriNo
             }
             catch (InternetNotConnectedException)
             {
-                m_error = 134;
+                m_error = ConnectionError.NetworkDown;
             }
             catch (Exception)
             {
-                m_error = 67;
+                m_error = ParserError.INPUT_URL_ERROR;
             }
 
             if (m_worker.CancellationPending)
@@ -124,7 +124,7 @@ namespace ValriNo
                 if (m_error == 0)
                 {
                     m_error = m_site.Parse(url, out m_info);
-                    if (m_error == 74)
+                    if (m_error == ParserError.VIDEO_FROM_OTHER_SITE)
                     {
                         m_redirectInfo = new RedirectInfo();
                         m_redirectInfo.m_originalUrl = m_info.m_url;
@@ -136,7 +136,7 @@ namespace ValriNo
             }
             catch (ParserException)
             {
-                m_error = 66;
+                m_error = ParserError.PARSING_ERROR;
             }
             catch (WebException ex)
             {
@@ -148,7 +148,7 @@ namespace ValriNo
             }
             catch (Exception)
             {
-                m_error = 76;
+                m_error = ParserError.UNKNOWN_ERROR;
             }
             finally
             {
@@ -173,13 +173,13 @@ namespace ValriNo
             {
                 if (!site.Login(url))
                 {
-                    m_error = 69;
+                    m_error = ParserError.LOGIN_FAILED;
                     return;
                 }
             }
             else if (site.MandatoryLogin)
             {
-                m_error = 70;
+                m_error = ParserError.AUTH_NEEDED;
             }
         }
 
