@@ -14,8 +14,7 @@ namespace AlvaLin
 
         public static Cookie CreateCookie(SerializeableCookie c)
         {
-            Cookie cookie = new Cookie(c.Name, c.Value, c.Path, c.Domain);
-            return cookie;
+            return new Cookie(c.Name, c.Value, c.Path, c.Domain);
         }
 
         public static CookieCollection Convert(List<SerializeableCookie> cookieList)

@@ -14,18 +14,18 @@ namespace Interface
             {
                 stream2progress[streamHashCode] = 0;
             }
-            stream2progress[stream.GetHashCode()] = progress;
+            stream2progress[streamHashCode] = progress;
         }
 
         public static double GetProgress(Stream stream)
         {
-            double res = 0;
+            double progress = 0;
             int streamHashCode = stream.GetHashCode();
             if (stream2progress.ContainsKey(streamHashCode))
             {
-                res  = stream2progress[streamHashCode];
+                progress = stream2progress[streamHashCode];
             }
-            return res;
+            return progress;
         }
     }
 }
