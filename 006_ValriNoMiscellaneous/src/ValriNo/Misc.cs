@@ -459,7 +459,6 @@ namespace ValriNo
             HttpWebResponse resp = GlobalSettings.HttpGen.Instance().GetResponse(req);
             Stream httpStream = resp.GetResponseStream();
             BinaryReader binReader = new BinaryReader(httpStream);
-            byteSeq = new byte[finalPos - startPos];
             byteSeq = binReader.ReadBytes(finalPos - startPos);
             resp.Close();
             binReader.Close();
@@ -563,10 +562,10 @@ namespace ValriNo
             }
             else
             {
-                string[] temp = dur.Split(' ');
-                if (temp.Length == 2 && temp[1].Equals("sec")) // Format is '150 sec'
+                string[] parts = dur.Split(' ');
+                if (parts.Length == 2 && parts[1].Equals("sec")) // Format is '150 sec'
                 {
-                    dur = temp[0];
+                    dur = parts[0];
                     return true;
                 }
             }
@@ -581,19 +580,19 @@ namespace ValriNo
         // Download Size Calculator
         // This method returns total bytes. 
         // Mbs are calculated in KB from 1 Kb = 1024 Bytes.
-        public static double TotalBytes(string p)
+        public static double TotalBytes(string sizeText)
         {
             double totalBytes = 0;
-            System.Text.RegularExpressions.Match totalBytesMatch = System.Text.RegularExpressions.Regex.Match(p, "(\\d+(,\\d+){0,1})");
+            System.Text.RegularExpressions.Match totalBytesMatch = System.Text.RegularExpressions.Regex.Match(sizeText, "(\\d+(,\\d+){0,1})");
             if (totalBytesMatch.Success)
             {
                 totalBytes = Double.Parse(totalBytesMatch.Groups[1].ToString());
             }
-            if (p.Contains("Mb"))
+            if (sizeText.Contains("Mb"))
             {
                 totalBytes *= 1024 * 1024;
             }
-            else if (p.Contains("Kb"))
+            else if (sizeText.Contains("Kb"))
             {
                 totalBytes *= 1024;
             }
